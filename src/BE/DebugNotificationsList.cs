@@ -1,0 +1,4 @@
+using Data;
+namespace BE
+{
+}
