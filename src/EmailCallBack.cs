@@ -13,6 +13,8 @@ public class EmailCallBack : MonoBehaviour
 
 	public string mPassword = "YOUR_EMAIL_PASSWORD";
 	public string mEmailAddress = "feedback@mailbox.example";
+	public string mSmtpHost = "smtp.gmail.com";
+	public int mSmtpPort = 587;
 	public string mEmailSubject = "Egypt Way Slots";
     public UILabel message_box;
     public GameObject email_reward_popUp;
@@ -23,6 +25,8 @@ public class EmailCallBack : MonoBehaviour
     {
 		public string mEmailAddress;
 		public string mPassword;
+		public string mSmtpHost;
+		public int mSmtpPort;
 		public string mEmailSubject;
 		public string mEmailText;
 
@@ -49,6 +53,8 @@ public class EmailCallBack : MonoBehaviour
 	{
 		msThreadData.mPassword = mPassword + string.Empty;
 		msThreadData.mEmailAddress = mEmailAddress + string.Empty;
+		msThreadData.mSmtpHost = mSmtpHost + string.Empty;
+		msThreadData.mSmtpPort = mSmtpPort;
 		msThreadData.mEmailText = message_box.text + string.Empty;
 		msThreadData.mEmailSubject = mEmailSubject + string.Empty;
 	}
@@ -89,8 +95,8 @@ public class EmailCallBack : MonoBehaviour
 			msg.Subject = msThreadData.mEmailSubject;
 			msg.Body = msThreadData.mEmailText;
 
-			SmtpClient client = new SmtpClient("smtp.gmail.com");
-			client.Port = 587;
+			SmtpClient client = new SmtpClient(msThreadData.mSmtpHost);
+			client.Port = msThreadData.mSmtpPort;
 			client.Credentials = new NetworkCredential(msThreadData.mEmailAddress, msThreadData.mPassword) as ICredentialsByHost;
 			client.EnableSsl = true;
 

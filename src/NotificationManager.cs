@@ -117,7 +117,7 @@ public class NotificationManager : MonoBehaviour
 		if (! tasksController.HasIncompletedTask())
 			return;
 
-		string rewardedDate = PlayerPrefsTasks.GetDailyTaks_EndDate();
+		DateTime rewardedDate = PlayerPrefsTasks.GetDailyTaks_EndDate();
 
 		long notifyTime = Utility.GetTotalSeconds_FromCurrentDate_ToDateAndOffset(rewardedDate, 0, 0, 1);
 

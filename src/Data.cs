@@ -1,0 +1,2 @@
+// The BE files import this namespace; none of its types is used.
+namespace Data { }
