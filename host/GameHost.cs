@@ -42,7 +42,8 @@ namespace Host
 			Player.Seed(mSeed);
 
 			SlotScene.Register();
-			Player.LoadScene(SlotScene.Name);
+			LoadingScene.Register();
+			Player.LoadScene(LoadingScene.Name);
 			Player.Frame();
 		}
 

@@ -62,7 +62,7 @@ namespace Host
 			GameObject menu = reward.mFeedBackMenu_1;
 			Build.Button("FeedbackButton", openerParent, () => menu.SetActive(true));
 			UIInput input = Build.Comp<UIInput>("MessageBox", menu);
-			email.message_box = Build.Label("message_box", input.gameObject);
+			email.message_box = input.label = Build.Label("message_box", input.gameObject);
 			Build.NButton("SendButton", menu, () => email.Email_Us());
 			Build.NButton("FeedBackMenu_1_Close", menu, () => menu.SetActive(false));
 

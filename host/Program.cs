@@ -9,6 +9,10 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
+			int exitCode;
+			if (Mail.PrepareOrRelaunch(args, out exitCode))
+				return exitCode;
+
 			string prefs = Path.Combine(Directory.GetCurrentDirectory(), "playerprefs.txt");
 			int seed = 1;
 			bool offline = false;

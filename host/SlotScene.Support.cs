@@ -207,7 +207,12 @@ namespace Host
 			msInputBlockers.Add(after.mOpenedRoomBannerRootGO);
 			Build.Label("OpenedRoomBanner_Title", after.mOpenedRoomBannerRootGO, "NEW ROOM OPENED!");
 			after.mOpenedRoomSprite = Build.Comp<UI2DSprite>("OpenedRoomSprite", after.mOpenedRoomBannerRootGO);
-			Build.NButton("OpenedRoomBanner_Play", after.mOpenedRoomBannerRootGO, () => AfterSplashBannersController.GetInstance().OnButton_PlayOpenedRoom());
+			// Play: the banner closes, the lobby comes back and the new room loads (OnPlayJustOpenedRoom).
+			Build.NButton("OpenedRoomBanner_Play", after.mOpenedRoomBannerRootGO, () => {
+				AfterSplashBannersController.GetInstance().mOpenedRoomBannerRootGO.SetActive(false);
+				LobbyController.GetInstance().OnPlayJustOpenedRoom();
+				AfterSplashBannersController.GetInstance().OnButton_PlayOpenedRoom();
+			});
 			Build.NButton("OpenedRoomBanner_Close", after.mOpenedRoomBannerRootGO, () => {
 				SoundSystem.GetInstance().OnButtonClickSound();
 				AfterSplashBannersController.GetInstance().mOpenedRoomBannerRootGO.SetActive(false);
@@ -225,6 +230,10 @@ namespace Host
 			offers.mOffersButton_AttentionTweenersUIRoot = Build.Go("OffersButton_AttentionTweenersUIRoot", offers.mOffersButtonUIRoot);
 			offers.mTimerEndRegularSound_VolumeRange = new FloatRange(0.2f, 0.6f);
 			offers.mTimerEndLoudSound_VolumeRange = new FloatRange(0.6f, 1f);
+			offers.mTimerStartedAudioClip = Build.Clip("offers_timer_started", 1f);
+			offers.mTimerEndedAudioClip = Build.Clip("offers_timer_ended", 1f);
+			offers.mTimerEndRegularSound = Build.Clip("offers_tick", 0.2f);
+			offers.mTimerEndLoudSound = Build.Clip("offers_tick_loud", 0.2f);
 
 			var banner = offers.mOffersBanner = Build.Go("OffersBanner", msNGUI, false);
 			msInputBlockers.Add(banner);
@@ -275,29 +284,47 @@ namespace Host
 			x2.mPotential_X2_GoldAmount_Text = Build.Label("Potential_X2_GoldAmount_Text", root);
 			x2.mPotential_X4_GoldAmount_Text = Build.Label("Potential_X4_GoldAmount_Text", root);
 
-			Build.NButton("RedButton", root, () => BonusGameX2_GuessCard.GetInstance().RedButton());
-			Build.NButton("BlackButton", root, () => BonusGameX2_GuessCard.GetInstance().BlackButton());
-			Build.NButton("RedDiamondButton", root, () => BonusGameX2_GuessCard.GetInstance().RedDiamondButton());
-			Build.NButton("RedHeartButton", root, () => BonusGameX2_GuessCard.GetInstance().RedHeartButton());
-			Build.NButton("BlackSpadeButton", root, () => BonusGameX2_GuessCard.GetInstance().BlackSpadeButton());
-			Build.NButton("BlackClubButton", root, () => BonusGameX2_GuessCard.GetInstance().BlackClubButton());
+			Build.NButton("RedButton", root, () => X2Pick(g => g.RedButton()));
+			Build.NButton("BlackButton", root, () => X2Pick(g => g.BlackButton()));
+			Build.NButton("RedDiamondButton", root, () => X2Pick(g => g.RedDiamondButton()));
+			Build.NButton("RedHeartButton", root, () => X2Pick(g => g.RedHeartButton()));
+			Build.NButton("BlackSpadeButton", root, () => X2Pick(g => g.BlackSpadeButton()));
+			Build.NButton("BlackClubButton", root, () => X2Pick(g => g.BlackClubButton()));
 			Build.NButton("CashOutButton", root, () => BonusGameX2_GuessCard.GetInstance().OnButton_CashOut());
 
 			x2.mNoAds_GameOverGO = Build.Go("NoAds_GameOverGO", root, false);
 			Build.Label("NoAds_GameOver_Title", x2.mNoAds_GameOverGO, "GAME OVER");
-			Build.NButton("NoAds_GameOver_Exit", x2.mNoAds_GameOverGO, () => BonusGameX2_GuessCard.GetInstance().OnButton_CashOut());
+			// After a loss the stake is already taken (GameLost): the exits close the game without cashing out again.
+			Build.NButton("NoAds_GameOver_Exit", x2.mNoAds_GameOverGO, CloseX2Game);
 			x2.mCanShowAds_GameOverGO = Build.Go("CanShowAds_GameOverGO", root, false);
 			x2.lb_Watch_Ad_Coins = Build.Label("lb_Watch_Ad_Coins", x2.mCanShowAds_GameOverGO);
 			Build.NButton("CanShowAds_GameOver_ShowAds", x2.mCanShowAds_GameOverGO, () => BonusGameX2_GuessCard.GetInstance().OnButton_ShowAds());
-			Build.NButton("CanShowAds_GameOver_Exit", x2.mCanShowAds_GameOverGO, () => BonusGameX2_GuessCard.GetInstance().OnButton_CashOut());
+			Build.NButton("CanShowAds_GameOver_Exit", x2.mCanShowAds_GameOverGO, CloseX2Game);
 			x2.mShownAds_GameOverGO = Build.Go("ShownAds_GameOverGO", root, false);
 			x2.lb_Success_Ad_Coins = Build.Label("lb_Success_Ad_Coins", x2.mShownAds_GameOverGO);
 			Build.NButton("ShownAds_GameOver_Collect", x2.mShownAds_GameOverGO, () => {
 				var game = BonusGameX2_GuessCard.GetInstance();
 				game.OnButton_AdsFinished();
-				game.OnButton_CashOut();
+				CloseX2Game();
 			});
 			x2.mAfterGameSplash = Build.Go("AfterGameSplash", root, false);
+		}
+
+		/// <summary>
+		/// A pick; the game-over panels lie over the pick buttons and take their taps.
+		/// </summary>
+		static void X2Pick(Action<BonusGameX2_GuessCard> pick)
+		{
+			var game = BonusGameX2_GuessCard.GetInstance();
+			if (!game.mNoAds_GameOverGO.activeSelf && !game.mCanShowAds_GameOverGO.activeSelf && !game.mShownAds_GameOverGO.activeSelf)
+				pick(game);
+		}
+
+		static void CloseX2Game()
+		{
+			var game = BonusGameX2_GuessCard.GetInstance();
+			game.OnStartShowingAfterAllBanner();
+			game.mNGUIRoot.SetActive(false);
 		}
 
 		static void OpenX2Game()
@@ -312,31 +339,7 @@ namespace Host
 			game.mNGUIRoot.SetActive(true);
 		}
 
-		// ---- bonus games: selector, ads offer, Fruit Ninja ----
-
-		static void BonusGamesArea()
-		{
-			var selector = Build.Root("BonusGames_SelectorUpgrader").AddComponent<BonusGames_SelectorUpgrader>();
-			selector.mPrizeWheelUpgradeStack = new[] {
-				new BonusGames_SelectorUpgrader.I2MG_RewardUpgrader { mLevel = 10, mRatio = 1.5f },
-				new BonusGames_SelectorUpgrader.I2MG_RewardUpgrader { mLevel = 30, mRatio = 3f }
-			};
-			selector.mTreasureHuntUpgradeStack = new[] {
-				new BonusGames_SelectorUpgrader.I2MG_RewardUpgrader { mLevel = 10, mRatio = 1.5f },
-				new BonusGames_SelectorUpgrader.I2MG_RewardUpgrader { mLevel = 30, mRatio = 3f }
-			};
-			selector.mFruitNinjaUpgradeStack = new[] {
-				new BonusGames_SelectorUpgrader.FN_RewardUpgrader { mLevel = 10, mScoresPerFruit = 8, mScoresPerComboMultiplier = 2f },
-				new BonusGames_SelectorUpgrader.FN_RewardUpgrader { mLevel = 30, mScoresPerFruit = 20, mScoresPerComboMultiplier = 3f }
-			};
-
-			var ads = Build.Root("ShowAds_BonusGames_or_MiniGames").AddComponent<ShowAds_BonusGames_or_MiniGames>();
-			ads.mBonusGamesWatchAdBanners = new GameObject[0];
-
-			var fn = Build.Go("BonusGameFNController", msSlotUI, false).AddComponent<FN.BonusGameFNController>();
-			fn.mScoresText = Build.Text("FN_ScoresText", fn.gameObject);
-			fn.mShowAdsPopUp = Build.Go("FN_ShowAdsPopUp", fn.gameObject, false);
-		}
+		// ---- bonus games: see SlotScene.Bonus.cs ----
 
 		// ---- ad networks ----
 
@@ -369,6 +372,14 @@ namespace Host
 				AdvertisingProviderType.Enum.AdColony,
 				AdvertisingProviderType.Enum.TapJoy
 			};
+			Build.Button("BonusCoinsOfferWallButton", msSlotUI, () => BonusCoinsMediationManager.GetInstance().OnButton_BonusCoinsOfferWall_Pressed());
+
+			// Menu entries: exit (with the exit ad) and rate.
+			Build.Button("ExitButton", msMenuPanel, () => {
+				msMenuPanel.SetActive(false);
+				msScene.OnButton_ExitGame();
+			});
+			Build.Button("RateButton", msMenuPanel, () => RewardSystem.GetInstance().SendUserTo_RateMeOnPlayStore());
 		}
 
 		// ---- store: payment manager and the buy-coins banner ----
@@ -426,7 +437,9 @@ namespace Host
 			device.mWinMessagesRootTransform = msSplash.transform;
 			device.mCardGameButton_X2_Button = msScene.mX2BonusGame_Button;
 			device.mGuessCard_Game_WatchAds_Exit_RootTransform = msX2GameRoot.transform.parent;
-			device.mDailyHourlyBonusRoot = msDailyHourlyBonusRoot;
+			// The collected-bonus window (CheckDailysAndAwardsWindow), not the always-active bonus group.
+			device.mDailyHourlyBonusRoot = msDailyHourlyBonusRoot.transform.Find("GoldAchievedGORoot").gameObject;
+			device.gameObject.AddComponent<FPSControl>();
 
 			var canvas = Build.Canvas("DeviceController_DebugCanvas", device.gameObject);
 			device.mTimeParamsLogText = Build.Text("TimeParamsLogText", canvas.gameObject);
@@ -442,20 +455,64 @@ namespace Host
 		{
 			var email = Build.Root("EmailCallBack").AddComponent<EmailCallBack>();
 			email.mDebugCanvas = Build.Canvas("EmailCallBack_DebugCanvas", email.gameObject);
-			email.message_box = Build.Label("message_box", email.mDebugCanvas.gameObject);
+			Mail.FeedbackArea(email, RewardSystem.GetInstance(), msLobbyUI);
 
+			DeveloperMenuPart();
+		}
+
+		/// <summary>
+		/// Tests only: builds the developer menu as a debug build (mIsGameDebugged). The shipped
+		/// game, and every start of the host, is a release build.
+		/// </summary>
+		public static bool Debugged;
+
+		/// <summary>
+		/// The developer menu: three corner buttons (show/hide the in-slot debug buttons, open page
+		/// 0 or 1), the in-slot buttons and two NGUI pages with a label per status field and a button
+		/// per handler. In a release build its Start hides and moves away all of them.
+		/// </summary>
+		static void DeveloperMenuPart()
+		{
 			var dev = Build.Root("DeveloperMenu").AddComponent<DeveloperMenu>();
-			dev.mDeveloperButtonsRoot_in_Slots = Build.Go("DeveloperButtonsRoot_in_Slots", msSlotUI, false);
-			dev.mDeveloperMenuNGUIRoots = new GameObject[0];
-			dev.mStatus_SimpleSymbol_Chances = new UILabel[10];
-			dev.mInput_LevelIndexer = Build.Comp<UIInput>("Input_LevelIndexer", dev.mDeveloperButtonsRoot_in_Slots);
+			dev.mIsGameDebugged = Debugged;
+			var slotButtons = dev.mDeveloperButtonsRoot_in_Slots = Build.Go("DeveloperButtonsRoot_in_Slots", msSlotUI, false);
+			var pages = dev.mDeveloperMenuNGUIRoots = Build.Gos("DeveloperMenuNGUIRoots", msNGUI, 2, false);
 			dev.mDeveloperMenuButtons = new[] {
-				Build.Button("DeveloperMenuButtons0", dev.mDeveloperButtonsRoot_in_Slots),
-				Build.Button("DeveloperMenuButtons1", dev.mDeveloperButtonsRoot_in_Slots),
-				Build.Button("DeveloperMenuButtons2", dev.mDeveloperButtonsRoot_in_Slots)
+				Build.Button("DeveloperMenuButtons0", msSlotUI, () => DeveloperMenu.GetInstance().OnButton_HideUnhide_DeveloperButtonsInSlots(), false),
+				Build.Button("DeveloperMenuButtons1", msSlotUI, () => ShowWithClick(pages[0], !pages[0].activeSelf), false),
+				Build.Button("DeveloperMenuButtons2", msSlotUI, () => ShowWithClick(pages[1], !pages[1].activeSelf), false)
 			};
-			dev.mDebugPlayX2Game_Buttons = new Button[0];
-			dev.mSetTesingLinesNoWin = Build.Button("SetTesingLinesNoWin", dev.mDeveloperButtonsRoot_in_Slots);
+			dev.mSetTesingLinesNoWin = Build.Button("SetTesingLinesNoWin", slotButtons, () => DeveloperMenu.GetInstance().OnButton_TestLinesNoWins(), false);
+			dev.mDebugPlayX2Game_Buttons = new[] {
+				Build.Button("DebugPlayX2Game_Buttons0", slotButtons, () => DeveloperMenu.GetInstance().OnButton_DebugX2Game(), false),
+				Build.Button("DebugPlayX2Game_Buttons1", slotButtons, () => DeveloperMenu.GetInstance().OnButton_DebugX2Game_100Gold(), false)
+			};
+
+			// Page 1 holds the service switches (ads, FPS, logs, notifications, tasks, offers,
+			// probability controller, bonus games, fake purchases); page 0 the cheats.
+			var service = new System.Text.RegularExpressions.Regex("Ads|FPS|Log|Notification|Task|Offer|ProbabilityCtrl|Only|HuntDebug|NinjaDebug|WheelDebug|Purchase|Simulation|GameStats|Suspended|BonusSymbolWarning");
+			var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly;
+			foreach (var field in typeof(DeveloperMenu).GetFields(flags))
+			{
+				var page = pages[service.IsMatch(field.Name) ? 1 : 0];
+				string name = field.Name.Substring(1);
+				if (field.FieldType == typeof(UILabel))
+					field.SetValue(dev, Build.Label(name, page));
+				else if (field.FieldType == typeof(Text))
+					field.SetValue(dev, Build.Text(name, page));
+			}
+			dev.mStatus_SimpleSymbol_Chances = new UILabel[10];
+			for (int i = 0; i < dev.mStatus_SimpleSymbol_Chances.Length; ++i)
+				dev.mStatus_SimpleSymbol_Chances[i] = Build.Label("Status_SimpleSymbol_Chances" + i, pages[0]);
+			dev.mInput_LevelIndexer = Build.Comp<UIInput>("Input_LevelIndexer", pages[0]);
+			foreach (var method in typeof(DeveloperMenu).GetMethods(flags))
+			{
+				if (!method.Name.StartsWith("OnButt") || method.GetParameters().Length != 0 || method.Name.StartsWith("OnButton_DebugX2Game")
+					|| method.Name == "OnButton_TestLinesNoWins" || method.Name == "OnButton_HideUnhide_DeveloperButtonsInSlots")
+					continue;
+				var handler = method;
+				Build.NButton(method.Name, pages[service.IsMatch(method.Name) ? 1 : 0], () => handler.Invoke(DeveloperMenu.GetInstance(), null));
+			}
 		}
 	}
 }

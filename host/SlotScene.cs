@@ -78,8 +78,11 @@ namespace Host
 			AdsArea();
 			StoreArea();
 			NotificationArea();
+			ProgressArea();
 			DeviceArea();
 			DeveloperArea();
+			CosmeticsArea();
+			CloudSaveArea();
 			InputFilterArea();
 
 			Build.Activate();

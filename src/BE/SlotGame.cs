@@ -185,6 +185,7 @@ namespace BE
 			ClearSpinResult();
 
 			UpdateBackground(false, true);
+			SoundSystem.GetInstance().SetMusic(SceneSlotGame.GetInstance().GetSelected_SlotGameLoadParams().GetMusic());
 		}
 
 		private void BuildSymbols()

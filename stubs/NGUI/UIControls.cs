@@ -81,11 +81,12 @@ public class UIInput : MonoBehaviour
 	string mText = "";
 
 	public string defaultText = "";
+	public UILabel label;
 
 	public string text
 	{
 		get { return mText; }
-		set { mText = value ?? ""; }
+		set { mText = value ?? ""; if (label != null) label.text = mText; }
 	}
 
 	public string value

@@ -368,6 +368,7 @@ namespace UnityEngine
 					Send(mb, GetMessages(mb.GetType()).LateUpdate);
 			}
 			StepCoroutines(true);
+			PlayerPrefs.OnFrameEnd();
 			CompleteOperations();
 			ProcessDestroys();
 			Time.Step();

@@ -18,6 +18,7 @@ namespace UnityEngine
 			get { return msPrefsPath; }
 			set
 			{
+				PlayerPrefs.SaveIfDirty();
 				msPrefsPath = value;
 				PlayerPrefs.Load(value);
 			}
@@ -35,6 +36,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Engine.Reset();
+			PlayerPrefs.SaveIfDirty();
 			msScenes.Clear();
 			Resources.msRegistry.Clear();
 			Time.Reset();

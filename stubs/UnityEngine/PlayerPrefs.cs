@@ -53,20 +53,46 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			if(msValues.Remove(key))
-				Save();
+				msDirty = true;
 		}
 
 		public static void DeleteAll()
 		{
 			msValues.Clear();
-			Save();
+			msDirty = true;
+		}
+
+		// Changes reach the file on Save, at most a second of game play after they are made, and when the
+		// player loop is reset, the file is switched or the process ends.
+		static bool msDirty;
+		static float msLastSaveTime;
+
+		static PlayerPrefs()
+		{
+			AppDomain.CurrentDomain.ProcessExit += (s, e) => SaveIfDirty();
+		}
+
+		internal static void SaveIfDirty()
+		{
+			if(msDirty)
+				Save();
+		}
+
+		internal static void OnFrameEnd()
+		{
+			if(msDirty && Math.Abs(Time.realtimeSinceStartup - msLastSaveTime) >= 1f)
+				Save();
 		}
 
 		public static void Save()
 		{
+			msDirty = false;
+			msLastSaveTime = Time.realtimeSinceStartup;
 			string path = Player.PrefsPath;
 			if(string.IsNullOrEmpty(path))
 				return;
+			string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+			Directory.CreateDirectory(folder);
 			StringBuilder sb = new StringBuilder();
 			foreach(KeyValuePair<string, KeyValuePair<string, string>> e in msValues)
 				sb.Append(Escape(e.Key)).Append('\t').Append(e.Value.Key).Append('\t').Append(Escape(e.Value.Value)).Append('\n');
@@ -76,11 +102,13 @@ namespace UnityEngine
 		static void Set(string key, string type, string value)
 		{
 			msValues[key] = new KeyValuePair<string, string>(type, value);
-			Save();
+			msDirty = true;
 		}
 
 		internal static void Load(string path)
 		{
+			msDirty = false;
+			msLastSaveTime = Time.realtimeSinceStartup;
 			msValues = new Dictionary<string, KeyValuePair<string, string>>();
 			if(string.IsNullOrEmpty(path) || !File.Exists(path))
 				return;
