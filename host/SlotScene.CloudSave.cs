@@ -8,9 +8,6 @@ namespace Host
 	{
 		static void CloudSaveArea()
 		{
-			// What a new player starts with, so a first merge adds only the gold won since.
-			msScene.mOriginalGoldCount = 10000;
-
 			var go = Build.Root("SynchGPSinGame");
 			go.AddComponent<UIPanel>();
 			var sync = go.AddComponent<SynchGPSinGame>();

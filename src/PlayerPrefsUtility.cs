@@ -29,9 +29,9 @@ public static class PlayerPrefsUtility
 	const string mcMergedSnapshotThisGameSessionKey = "MergedSnapshot_GPS_ThisGameSession_KeyBoolV_X1";
 
 	/// <summary>
-	/// A new player's purse: enough for a good number of spins at the low bets.
+	/// A new player's purse, the gold SceneSlotGame.mOriginalGoldCount counts from.
 	/// </summary>
-	const long mcStartGold = 10000;
+	const long mcStartGold = 3000;
 
 	// ____________________________________________________________________________
 	// Generic

@@ -111,7 +111,7 @@ public class AdsAndStoreTests
 			"tap BuyCoinsButton", "tap BuyCoinPackage_1", "tap BuyCoinsBanner_Close", "wait 4");
 		Assert.DoesNotMatch(@"\[ads\].* shown", run);
 		Assert.DoesNotContain("[store] purchase", run);
-		Assert.Equal(10000, Gold());
+		Assert.Equal(3000, Gold());
 		Assert.Contains("game quit", host.Do("tap MenuButton", "tap ExitButton", "wait 0.2"));
 	}
 

@@ -87,7 +87,7 @@ public class LoadingAndCloudSaveTests
 		Assert.Contains("[gps] list saved games: 0", said);
 		Assert.Contains("[gps] save EgyptSlotsGameSave_xv", said);
 		long goldA = PlayerPrefsUtility.GetLong_Gold();
-		Assert.NotEqual(10000, goldA);
+		Assert.NotEqual(3000, goldA);
 		host.Do("tap GPSStatusIndicator", "wait 0.5");
 		Assert.NotNull(host.Shown("HintGPS_Text"));
 		host.Do("wait 3", "tap MenuButton", "tap ButtonSyncGPS_MENU", "wait 0.1");
@@ -95,7 +95,7 @@ public class LoadingAndCloudSaveTests
 
 		host = TestHost.Start(Path.Combine(folder, "b.txt"));
 		host.EnterRoom();
-		Assert.Equal("10000", host.Shown("GoldBalanceText"));
+		Assert.Equal("3000", host.Shown("GoldBalanceText"));
 		said = Sync(host);
 		Assert.Contains("[gps] load EgyptSlotsGameSave_xv", said);
 		Assert.Equal(goldA, PlayerPrefsUtility.GetLong_Gold());
@@ -129,7 +129,7 @@ public class LoadingAndCloudSaveTests
 		LobbyController.GetInstance().ForceOpenRooms(3);
 
 		SlotsGameSave.MergeWithSnapshot(Snapshot(5, 50.0, 0));
-		Assert.Equal(10000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(3000, PlayerPrefsUtility.GetLong_Gold());
 
 		// A new session: the cloud copy is now the newer one.
 		PlayerPrefsUtility.ResetMergedSnapshot_GooglePlayServices_ThisGameSession();
@@ -146,7 +146,7 @@ public class LoadingAndCloudSaveTests
 		host.EnterRoom();
 		PlayerPrefsUtility.SetLong_Gold(12000);
 		SlotsGameSave.MergeWithSnapshot(Snapshot(30000, 10.0, 2));
-		Assert.Equal(32000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(39000, PlayerPrefsUtility.GetLong_Gold());
 		Assert.True(PlayerPrefsRoomProgress.IsOpenedRoom(2));
 
 		host = TestHost.Start(Path.Combine(NewFolder(), "p.txt"));

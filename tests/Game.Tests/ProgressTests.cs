@@ -282,9 +282,9 @@ public class ProgressTests
 		Assert.True(host.ButtonShown("CollectBonuses_Button"));
 		host.Do("tap CollectBonuses_Button", "wait 0.5");
 		Assert.Equal("2000", host.Shown("GoldAchievedText"));  // level 1, first of the streak: 500 + 1500
-		Assert.Equal(10000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(3000, PlayerPrefsUtility.GetLong_Gold());
 		host.Do("wait 0.6");
-		Assert.Equal(12000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(5000, PlayerPrefsUtility.GetLong_Gold());
 		Assert.True(GoldCoinsPSCtrl.GetInstance().mGoldCoinsPS.isPlaying);
 		Assert.Equal(1, PlayerPrefsUtility.GetInt_CurrHourlyBonusProgressIndex(0));
 		Assert.Equal(1, PlayerPrefsUtility.GetInt_CurrDailyBonusProgressIndex(0));
@@ -307,7 +307,7 @@ public class ProgressTests
 		Assert.False(reward.IsAnyDHBonusesActive());
 		reward.OnButton_CollectBonuses();
 		host.Do("wait 1.5");
-		Assert.Equal(10000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(3000, PlayerPrefsUtility.GetLong_Gold());
 		Assert.Equal(0, PlayerPrefsUtility.GetInt_CurrHourlyBonusProgressIndex(0));
 
 		// Only the hourly is due; at level 7 the fifth light pays 2000, then the streak starts over.
@@ -318,7 +318,7 @@ public class ProgressTests
 		host.Do("wait 0.1");
 		Assert.True(host.ButtonShown("CollectBonuses_Button"));
 		host.Do("tap CollectBonuses_Button", "wait 1.5");
-		Assert.Equal(12000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(5000, PlayerPrefsUtility.GetLong_Gold());
 		Assert.Equal(0, PlayerPrefsUtility.GetInt_CurrHourlyBonusProgressIndex(0));
 		Assert.Equal(0, PlayerPrefsUtility.GetInt_CurrDailyBonusProgressIndex(0));
 
@@ -326,7 +326,7 @@ public class ProgressTests
 		reward.KillDailyBonusKey();
 		Assert.True(reward.IsAnyDHBonusesActive());
 		host.Do("wait 0.1", "tap CollectBonuses_Button", "wait 1.5");
-		Assert.Equal(14000, PlayerPrefsUtility.GetLong_Gold());
+		Assert.Equal(7000, PlayerPrefsUtility.GetLong_Gold());
 		Assert.False(reward.IsAnyDHBonusesActive());
 	}
 
@@ -554,7 +554,7 @@ public class ProgressTests
 		host.Do("tap SpinButton");
 		Until(host, () => SceneSlotGame.GetInstance().mSpinButton.interactable);
 		long gold = PlayerPrefsUtility.GetLong_Gold();
-		Assert.Equal(12000 - 25, gold);
+		Assert.Equal(5000 - 25, gold);
 		string missions = PlayerPrefs.GetString("DailyTasks_TaskGroup_v1");
 
 		host = Launch(prefs);

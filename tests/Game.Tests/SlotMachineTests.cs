@@ -82,7 +82,7 @@ public class SlotMachineTests
 		GameHost host = InRoom();
 		SlotGame game = Rig(S1, S1, S1, S2, S2);
 		host.Do("tap SpinButton");
-		Assert.Equal(10000 - 25, SceneSlotGame.GetInstance().mGold);
+		Assert.Equal(3000 - 25, SceneSlotGame.GetInstance().mGold);
 
 		// The step at which each reel stopped: one after another, left to right.
 		var stopStep = new int[5];
@@ -99,10 +99,10 @@ public class SlotMachineTests
 		// Each of the 25 lines: three Symbol_1 pay 8 x bet 1.
 		host.Do("wait 3");
 		Assert.Equal(25, game.mLineWinItems.Count);
-		Assert.Equal(10000 - 25 + 200, SceneSlotGame.GetInstance().mGold);
+		Assert.Equal(3000 - 25 + 200, SceneSlotGame.GetInstance().mGold);
 		Assert.Equal("Win 25 Lines", host.Shown("InfoPanel_Text"));
 		Assert.Equal("200", host.Shown("TotalWinText"));
-		Assert.Equal("10175", host.Shown("GoldBalanceText"));
+		Assert.Equal("3175", host.Shown("GoldBalanceText"));
 	}
 
 	[Fact]
@@ -149,7 +149,7 @@ public class SlotMachineTests
 
 		host.Do("wait 10");
 		long gold = SceneSlotGame.GetInstance().mGold;
-		Assert.True(gold <= 10000 - 3 * 25, "spun " + (10000 - gold) / 25 + " times");
+		Assert.True(gold <= 3000 - 3 * 25, "spun " + (3000 - gold) / 25 + " times");
 
 		host.Do("tap StopButton");
 		Settle(host);
@@ -191,7 +191,7 @@ public class SlotMachineTests
 		Assert.Equal("600", end);
 		Assert.Equal(new[] { "Free Spin 1 of 3", "Free Spin 2 of 3", "Free Spin 3 of 3" }, infos.OrderBy(x => x).ToArray());
 		Assert.False(game.IsInFreeSpin());
-		Assert.Equal(10000 - 25 + 600, SceneSlotGame.GetInstance().mGold);
+		Assert.Equal(3000 - 25 + 600, SceneSlotGame.GetInstance().mGold);
 	}
 
 	[Fact]
