@@ -118,7 +118,7 @@ namespace Host
 		// ---- finding objects ----
 
 		/// <summary>
-		/// The object named name that is shown: active and not under a disabled canvas. Otherwise
+		/// The object named name that is shown: active, not under a disabled canvas, not scaled to nothing. Otherwise
 		/// the reason, "not found" or "inactive".
 		/// </summary>
 		static GameObject FindShown(string name, out string why)
@@ -146,6 +146,9 @@ namespace Host
 			{
 				var canvas = t.GetComponent<Canvas>();
 				if (canvas != null && !canvas.enabled)
+					return false;
+				// scaled to nothing, as a shrunk-away lock text or banner is
+				if (t.localScale.x == 0f || t.localScale.y == 0f)
 					return false;
 			}
 			return true;
