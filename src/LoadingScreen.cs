@@ -99,9 +99,7 @@ public class LoadingScreen : MonoBehaviour
         {
             mAsyncLevelLoad		= Application.LoadLevelAsync(mLoadSceneName);
 
-            // The coroutine's return value is discarded without StartCoroutine, so its body does
-            // not run from here.
-            LoadSceneAsync();
+            StartCoroutine(LoadSceneAsync());
         }
     }
 
