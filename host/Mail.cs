@@ -56,7 +56,6 @@ namespace Host
 
 		// Scene side of J27: a button opens the feedback form (FeedBackMenu_1); the player types into
 		// MessageBox (its label is EmailCallBack.message_box) and taps SendButton; the thanks pop-up follows.
-		// The feedback goes to the local receiver when there is one.
 		public static void FeedbackArea(EmailCallBack email, RewardSystem reward, GameObject openerParent)
 		{
 			GameObject menu = reward.mFeedBackMenu_1;
@@ -70,8 +69,16 @@ namespace Host
 			Build.Label("EmailRewardPopUp_Text", popUp, "Thank you for your feedback!");
 			Build.NButton("EmailRewardPopUp_Close", popUp, () => popUp.SetActive(false));
 
+			// Never the outside server: a host that didn't start itself with the run's authority (tests
+			// in one process) gets a receiver too, whose certificate its process then doesn't trust.
 			if (msReceiver == null)
-				return;
+			{
+				string dir = Directory.CreateTempSubdirectory("slotmail").FullName;
+				MakeCertificates(dir);
+				msReceiver = new SmtpReceiver(X509CertificateLoader.LoadPkcs12FromFile(Path.Combine(dir, "server.pfx"), null));
+				msReceiver.Start();
+				Directory.Delete(dir, true);
+			}
 			email.mSmtpHost = "localhost";
 			email.mSmtpPort = msReceiver.mPort;
 		}
