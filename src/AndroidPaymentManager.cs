@@ -261,8 +261,7 @@ public class AndroidPaymentManager : MonoBehaviour
 				{
 					if (IsFNPurchase(k))
 						CheckSpecialFNPurchase(k);
-
-					if (IsOpenAllRoomsPurchase(k))
+					else if (IsOpenAllRoomsPurchase(k))
 						CheckOpenAllRoomsPurchase(k);
 					else
 						PackageJustPurchased(k);

@@ -6,7 +6,7 @@ using Xunit;
 // J3, J18, J20, J21, J28, J30: ads, bonus coins, the store, rating and analytics, as a new user meets them.
 public class AdsAndStoreTests
 {
-	const string Sku = "com.galdador.luckydolphin.v2_coin_package_";
+	static string Sku { get { return AndroidPaymentManager.GetInstance().mSKUPrefixWithVersion + "coin_package_"; } }
 
 	static long Gold()
 	{

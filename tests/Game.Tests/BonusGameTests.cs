@@ -197,7 +197,7 @@ public class BonusGameTests
 	}
 
 	[Fact]
-	public void FruitGame_SlicedFruitScores_AdRestartAddsGold_EndBannerCredits()
+	public void FruitGame_SlicedFruitScores_AdAndPaidRestartsAddGoldOnce_EndBannerCredits()
 	{
 		GameHost host = TestHost.Start();
 		host.EnterRoom();
@@ -220,11 +220,17 @@ public class BonusGameTests
 
 		host.Do("tap FN_ShowAdsPopUp_Yes", "wait 4");
 		Assert.Equal("508", host.Shown("FN_ScoresText"));
+		// A paid round: its gold joins the score and is credited once, with the score.
+		host.Do("wait 2", "tap FN_ShowAdsPopUp_BuyFN_1");
+		SA_Singleton<AndroidInAppPurchaseManager>.Instance.TestCompletePurchase(AndroidPaymentManager.GetInstance().mPurchaseParams[9].GetSKU());
+		host.Do("wait 0.1");
+		Assert.Equal("15508", host.Shown("FN_ScoresText"));
+		Assert.Equal(gold, Gold());
 		host.Do("wait 2", "tap FN_ShowAdsPopUp_No", "wait 1");
 		Assert.Equal("FRUIT NINJA WIN", host.Shown("MiniGame_FruitNinja_EndBanner_Title"));
-		Assert.Equal("508", host.Shown("FruitNinja_WinCoins"));
+		Assert.Equal("15508", host.Shown("FruitNinja_WinCoins"));
 		host.Do("wait 3");
-		Assert.Equal(gold + 508, Gold());
+		Assert.Equal(gold + 15508, Gold());
 		AssertPlaysOn(host);
 	}
 
