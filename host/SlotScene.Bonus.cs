@@ -45,7 +45,7 @@ namespace Host
 			ads.mTreasureHuntCtrl = huntReward.minigController;
 			int lastChestReward = 0;
 			var chestRewards = new GameObject[hunt.mChestCount];
-			hunt._OnReward.AddListener(index => lastChestReward = selector.GetI2_TreasureHunt_RewardPerLevel(hunt.mActiveSelectableRewards[index]));
+			hunt.mOnReward.AddListener(index => lastChestReward = selector.GetI2_TreasureHunt_RewardPerLevel(hunt.mActiveSelectableRewards[index]));
 			for (int i = 0; i < hunt.mChestCount; ++i)
 			{
 				int chest = i;
@@ -64,7 +64,7 @@ namespace Host
 				});
 			}
 			// A new hunt closes the chests again.
-			hunt._OnStart.AddListener(() => {
+			hunt.mOnStart.AddListener(() => {
 				foreach (var shown in chestRewards)
 					shown.SetActive(false);
 			});
@@ -117,9 +117,9 @@ namespace Host
 			reward.winCoins = Build.Label(name + "_WinCoins", endBanner);
 			var score = Build.Label(name + "_ScoreText", root, "0");
 			reward._OnResult.AddListener(value => score.text = value);
-			game._OnStart.AddListener(reward.ResetScore);
-			game._OnReward.AddListener(reward.CollectReward);
-			game._OnFinished.AddListener(reward.ShowPopUpDelayed);
+			game.mOnStart.AddListener(reward.ResetScore);
+			game.mOnReward.AddListener(reward.CollectReward);
+			game.mOnFinished.AddListener(reward.ShowPopUpDelayed);
 
 			var popUp = reward.ShowADs_popup = Build.Go(name + "_ShowAdsPopUp", root, false);
 			Build.Label(name + "_ShowAdsPopUp_Title", popUp, "Watch an ad for another round?");

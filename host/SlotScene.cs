@@ -20,7 +20,7 @@ namespace Host
 		/// <summary>
 		/// One machine per lobby room; room i loads the resources under these names.
 		/// </summary>
-		public static readonly string[] RoomNames = { "Zeus", "Egypt", "Dolphin", "Pirates", "Dragon" };
+		public static readonly string[] RoomNames = { "Zeus", "Sun", "Moon", "Star", "Comet" };
 
 		public static string ResourcePrefix(int room)
 		{

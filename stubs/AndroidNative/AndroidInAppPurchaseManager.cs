@@ -40,9 +40,7 @@ public class AndroidInventory
 public class BillingResult
 {
 	public const int mcOK = 0;
-	public const int mcUserCanceled = 1;
-	public const int mcBillingUnavailable = 3;
-	public const int mcItemNotOwned = 8;
+	public const int mcFailed = 1;
 
 	int mResponse;
 	string mMessage;
@@ -62,7 +60,7 @@ public class BillingResult
 }
 
 /// <summary>
-/// Purchase always answers unpaid (user canceled). TestCompletePurchase, called by a test's own
+/// Purchase always answers unpaid. TestCompletePurchase, called by a test's own
 /// code, is the only way to a paid purchase.
 /// </summary>
 public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseManager>
@@ -90,7 +88,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		{
 			mIsConnected = online;
 			BillingResult result = online ? new BillingResult(BillingResult.mcOK, "Setup successful.")
-			                              : new BillingResult(BillingResult.mcBillingUnavailable, "Billing unavailable");
+			                              : new BillingResult(BillingResult.mcFailed, "Billing unavailable");
 			foreach(var h in ServiceTicker.Live(ActionBillingSetupFinished))
 				h(result);
 		});
@@ -104,7 +102,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 			foreach(GoogleProductTemplate p in mInventory.products)
 				p.title = p.SKU;
 			BillingResult result = mIsConnected ? new BillingResult(BillingResult.mcOK, "OK")
-			                                    : new BillingResult(BillingResult.mcBillingUnavailable, "Billing unavailable");
+			                                    : new BillingResult(BillingResult.mcFailed, "Billing unavailable");
 			foreach(var h in ServiceTicker.Live(ActionRetrieveProducsFinished))
 				h(result);
 		});
@@ -114,7 +112,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	{
 		Console.WriteLine("[store] purchase " + SKU + " refused: unpaid");
 		foreach(var h in ServiceTicker.Live(ActionProductPurchased))
-			h(new BillingResult(BillingResult.mcUserCanceled, "unpaid", new GooglePurchaseTemplate { SKU = SKU }));
+			h(new BillingResult(BillingResult.mcFailed, "unpaid", new GooglePurchaseTemplate { SKU = SKU }));
 	}
 
 	/// <summary>
@@ -143,7 +141,7 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		else
 		{
 			Console.WriteLine("[store] consume " + SKU + " failed: not owned");
-			result = new BillingResult(BillingResult.mcItemNotOwned, "Item not owned", new GooglePurchaseTemplate { SKU = SKU });
+			result = new BillingResult(BillingResult.mcFailed, "Item not owned", new GooglePurchaseTemplate { SKU = SKU });
 		}
 		foreach(var h in ServiceTicker.Live(ActionProductConsumed))
 			h(result);

@@ -13,51 +13,33 @@ public enum GPConnectionState
 	STATE_CONNECTED
 }
 
-public enum GP_ConnectionResultCode
-{
-	SUCCESS,
-	SERVICE_MISSING,
-	SIGN_IN_REQUIRED,
-	NETWORK_ERROR,
-	INTERNAL_ERROR,
-	CANCELED
-}
-
-public enum GP_GamesStatusCodes
-{
-	STATUS_OK,
-	STATUS_INTERNAL_ERROR,
-	STATUS_CLIENT_RECONNECT_REQUIRED,
-	STATUS_NETWORK_ERROR_NO_DATA,
-	STATUS_SNAPSHOT_NOT_FOUND
-}
-
 public class GooglePlayConnectionResult
 {
-	public GP_ConnectionResultCode code;
+	public string code;
 
-	public GooglePlayConnectionResult(GP_ConnectionResultCode resultCode)
+	public GooglePlayConnectionResult(bool success)
 	{
-		code = resultCode;
+		IsSuccess = success;
+		code = success ? "connected" : "no network";
 	}
 
-	public bool IsSuccess { get { return code == GP_ConnectionResultCode.SUCCESS; } }
+	public bool IsSuccess { get; private set; }
 }
 
 public class GooglePlayResult
 {
-	GP_GamesStatusCodes mResponse;
+	bool mSucceeded;
 	string mMessage;
 
-	public GooglePlayResult(GP_GamesStatusCodes response, string message)
+	public GooglePlayResult(bool succeeded, string message)
 	{
-		mResponse = response;
+		mSucceeded = succeeded;
 		mMessage = message;
 	}
 
-	public GP_GamesStatusCodes Response { get { return mResponse; } }
+	public string Response { get { return mSucceeded ? "succeeded" : "failed"; } }
 	public string message { get { return mMessage; } }
-	public bool IsSucceeded { get { return mResponse == GP_GamesStatusCodes.STATUS_OK; } }
+	public bool IsSucceeded { get { return mSucceeded; } }
 	public bool IsFailed { get { return !IsSucceeded; } }
 }
 
@@ -99,7 +81,7 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
 				msState = GPConnectionState.STATE_CONNECTED;
 			bool connected = msState == GPConnectionState.STATE_CONNECTED;
 			GooglePlayConnectionResult result = new GooglePlayConnectionResult(
-				connected ? GP_ConnectionResultCode.SUCCESS : GP_ConnectionResultCode.NETWORK_ERROR);
+				connected);
 			foreach(var h in ServiceTicker.Live(ActionConnectionResultReceived))
 				h(result);
 		});
@@ -139,7 +121,7 @@ public class GP_SpanshotLoadResult : GooglePlayResult
 {
 	GP_Snapshot mSnapshot;
 
-	public GP_SpanshotLoadResult(GP_GamesStatusCodes response, string message, GP_Snapshot snapshot = null) : base(response, message)
+	public GP_SpanshotLoadResult(bool succeeded, string message, GP_Snapshot snapshot = null) : base(succeeded, message)
 	{
 		mSnapshot = snapshot;
 	}
@@ -207,10 +189,10 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 				mAvailableGameSaves.Clear();
 				foreach(GP_Snapshot s in all)
 					mAvailableGameSaves.Add(s.meta);
-				result = new GooglePlayResult(GP_GamesStatusCodes.STATUS_OK, "OK");
+				result = new GooglePlayResult(true, "OK");
 			}
 			else
-				result = new GooglePlayResult(GP_GamesStatusCodes.STATUS_CLIENT_RECONNECT_REQUIRED, "not connected");
+				result = new GooglePlayResult(false, "not connected");
 			foreach(var h in ServiceTicker.Live(ActionAvailableGameSavesLoaded))
 				h(result);
 		});
@@ -220,12 +202,12 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 	{
 		GP_SpanshotLoadResult result;
 		if(!GooglePlayConnection.CheckState())
-			result = new GP_SpanshotLoadResult(GP_GamesStatusCodes.STATUS_CLIENT_RECONNECT_REQUIRED, "not connected");
+			result = new GP_SpanshotLoadResult(false, "not connected");
 		else
 		{
 			GP_Snapshot found = Find(ReadAll(), name);
-			result = found != null ? new GP_SpanshotLoadResult(GP_GamesStatusCodes.STATUS_OK, "OK", found)
-			                       : new GP_SpanshotLoadResult(GP_GamesStatusCodes.STATUS_SNAPSHOT_NOT_FOUND, "not found");
+			result = found != null ? new GP_SpanshotLoadResult(true, "OK", found)
+			                       : new GP_SpanshotLoadResult(false, "not found");
 		}
 		Console.WriteLine("[gps] load " + name + (result.IsSucceeded ? "" : " failed: " + result.message));
 		ServiceTicker.After(0f, () =>
@@ -242,7 +224,7 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 	{
 		GP_SpanshotLoadResult result;
 		if(!GooglePlayConnection.CheckState())
-			result = new GP_SpanshotLoadResult(GP_GamesStatusCodes.STATUS_CLIENT_RECONNECT_REQUIRED, "not connected");
+			result = new GP_SpanshotLoadResult(false, "not connected");
 		else
 		{
 			List<GP_Snapshot> all = ReadAll();
@@ -258,7 +240,7 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 			snapshot.meta.LastModifiedTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			snapshot.bytes = Encoding.UTF8.GetBytes(spanshotData ?? "");
 			WriteAll(all);
-			result = new GP_SpanshotLoadResult(GP_GamesStatusCodes.STATUS_OK, "OK", snapshot);
+			result = new GP_SpanshotLoadResult(true, "OK", snapshot);
 		}
 		Console.WriteLine("[gps] save " + name + (result.IsSucceeded ? "" : " failed: " + result.message));
 		ServiceTicker.After(0f, () =>

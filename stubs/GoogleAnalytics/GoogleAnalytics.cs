@@ -27,7 +27,7 @@ public static class GoogleAnalytics
 
 public class GoogleAnalyticsClient
 {
-	public void SendEventHit(string category, string action, string label = null, int value = -1, bool interactionHit = true)
+	public void SendEventHit(string category, string action, string label, int value, bool interactionHit)
 	{
 		GoogleAnalytics.Record("event " + category + " / " + action + " / " + label + " / " + value);
 	}

@@ -25,12 +25,6 @@ public class EventDelegate
 		return del;
 	}
 
-	public static EventDelegate Set(List<EventDelegate> list, Callback call)
-	{
-		list.Clear();
-		return Add(list, call);
-	}
-
 	/// <summary>
 	/// Runs a copy of the list, so a callback may change the list.
 	/// </summary>

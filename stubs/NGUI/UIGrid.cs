@@ -24,8 +24,4 @@ public class UIGrid : MonoBehaviour
 		t.SetParent(null, false);
 		return true;
 	}
-
-	public void Reposition()
-	{
-	}
 }

@@ -52,7 +52,6 @@ public abstract class UITweener : MonoBehaviour
 		Apply(mFactor);
 	}
 
-	public void SetOnFinished(EventDelegate.Callback call) { EventDelegate.Set(onFinished, call); }
 
 	public void AddOnFinished(EventDelegate.Callback call) { EventDelegate.Add(onFinished, call); }
 

@@ -55,13 +55,6 @@ public class UI2DSprite : UIBasicSprite
 
 public class UITexture : UIBasicSprite
 {
-	Texture mTexture;
-
-	public Texture mainTexture
-	{
-		get { return mTexture; }
-		set { mTexture = value; }
-	}
 }
 
 public class UIPanel : UIRect

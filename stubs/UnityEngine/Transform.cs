@@ -113,10 +113,5 @@ namespace UnityEngine
 		public Vector2 anchorMax { get { return mAnchorMax; } set { mAnchorMax = value; } }
 		public Vector2 sizeDelta { get { return mSizeDelta; } set { mSizeDelta = value; } }
 		public Vector3 anchoredPosition3D { get { return mLocalPosition; } set { mLocalPosition = value; } }
-		public Vector2 anchoredPosition
-		{
-			get { return new Vector2(mLocalPosition.x, mLocalPosition.y); }
-			set { mLocalPosition = new Vector3(value.x, value.y, mLocalPosition.z); }
-		}
 	}
 }

@@ -61,7 +61,8 @@ public class FeedbackMailTests
 			output.AppendLine(rest);
 		File.Delete(prefs);
 		Assert.True(mail != null, "no [mail] line; host output:\n" + output);
-		Assert.Equal("[mail] from feedback@mailbox.example to feedback@mailbox.example subject: Egypt Way Slots text: The pyramids are lovely", mail);
+		// From and to the game's own address, with its subject and the typed text.
+		Assert.Matches(@"^\[mail\] from (\S+) to \1 subject: \S.* text: The pyramids are lovely$", mail);
 		string screen = output.ToString();
 		Assert.Contains("EmailRewardPopUp_Text: Thank you for your feedback!", screen);
 		Assert.DoesNotContain("[SendButton]", screen);

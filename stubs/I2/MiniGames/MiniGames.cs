@@ -1,4 +1,4 @@
-// Stand-in for Inter Illusion's I2 MiniGames (PrizeWheel, TreasureHunt), with the members this game added: a round picks a random reward and reports it through events.
+// Stand-in for Inter Illusion's I2 MiniGames (PrizeWheel, TreasureHunt), with the members src/ and the host use: a round picks a random reward and reports it through events.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -23,9 +23,8 @@ namespace I2.MiniGames
 
 	/// <summary>
 	/// A game of a few rounds. Each round picks one of mActiveSelectableRewards at random and fires
-	/// _OnReward with its index in that list (the host wires it to Example_Reward.CollectReward(int))
-	/// and _OnRewardValue with its value. _OnStart fires when a game (re)starts and _OnFinished
-	/// when the last round is played.
+	/// mOnReward with its index in that list (the host wires it to Example_Reward.CollectReward(int)).
+	/// mOnStart fires when a game (re)starts and mOnFinished when the last round is played.
 	/// </summary>
 	public abstract class MiniGame : MonoBehaviour
 	{
@@ -40,17 +39,15 @@ namespace I2.MiniGames
 		/// </summary>
 		public bool mRemovePickedRewards = false;
 
-		public UnityEvent _OnStart = new UnityEvent();
-		public UnityEventInt _OnReward = new UnityEventInt();
-		public UnityEventString _OnRewardValue = new UnityEventString();
-		public UnityEvent _OnFinished = new UnityEvent();
+		public UnityEvent mOnStart = new UnityEvent();
+		public UnityEventInt mOnReward = new UnityEventInt();
+		public UnityEvent mOnFinished = new UnityEvent();
 
 		int mRoundsLeft;
 		bool mIsPlaying;
 
 		public bool IsPlaying() { return mIsPlaying; }
 
-		public int GetRoundsLeft() { return mRoundsLeft; }
 
 		public virtual void StartGame()
 		{
@@ -59,7 +56,7 @@ namespace I2.MiniGames
 			mActiveSelectableRewards = new List<MiniGame_Reward>(mRewards);
 			mRoundsLeft = mRoundsPerGame;
 			mIsPlaying = true;
-			_OnStart.Invoke();
+			mOnStart.Invoke();
 		}
 
 		public void AddRounds(int count)
@@ -81,15 +78,14 @@ namespace I2.MiniGames
 			int index = Random.Range(0, mActiveSelectableRewards.Count);
 			MiniGame_Reward reward = mActiveSelectableRewards[index];
 			mRoundsLeft--;
-			_OnReward.Invoke(index);
-			_OnRewardValue.Invoke(reward.mOriginRewardValue.ToString());
+			mOnReward.Invoke(index);
 			if(mRemovePickedRewards)
 				mActiveSelectableRewards.Remove(reward);
 
 			if(mRoundsLeft <= 0)
 			{
 				mIsPlaying = false;
-				_OnFinished.Invoke();
+				mOnFinished.Invoke();
 			}
 			return true;
 		}
