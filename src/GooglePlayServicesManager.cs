@@ -372,6 +372,8 @@ public class GooglePlayServicesManager : MonoBehaviour
     {
         if(result.IsSucceeded)
         {
+            // The cloud now holds this device's progress, so a later sync must not add it again.
+            PlayerPrefsUtility.OnGameEverMergedSnapshot_GooglePlayServices();
             mGameRegularSaveDowntimer = mGameRegularSaveDelay;
             mCycleStatus = GameSaveCycleStatus.RegularSaving;
             mIsDoneFullCycle_LoadMergeSave_Snapshot = true;// Our game is Single-Player, so only 1 user save Snapshot must be ever, We can bootstrap any sync only via this checking.

@@ -93,6 +93,12 @@ public class LoadingAndCloudSaveTests
 		host.Do("wait 3", "tap MenuButton", "tap ButtonSyncGPS_MENU", "wait 0.1");
 		Assert.Equal("Game progress is Saved!", host.Shown("SynchStatus"));
 
+		// The same device in a new session, signed in from the loading banner: its own upload is not added to it again.
+		host = TestHost.Start(Path.Combine(folder, "a.txt"));
+		string again = host.Do("wait 3", "tap GPSConnectBanner_ButtonOK", "wait 3");
+		Assert.Contains("[gps] load ", again);
+		Assert.Equal(goldA, PlayerPrefsUtility.GetLong_Gold());
+
 		host = TestHost.Start(Path.Combine(folder, "b.txt"));
 		host.EnterRoom();
 		Assert.Equal("3000", host.Shown("GoldBalanceText"));
