@@ -24,8 +24,7 @@ namespace Host
 			string dir = Environment.GetEnvironmentVariable(cDirVariable);
 			if (!string.IsNullOrEmpty(dir) && Environment.GetEnvironmentVariable("SSL_CERT_FILE") == Path.Combine(dir, "ca.pem"))
 			{
-				msReceiver = new SmtpReceiver(X509CertificateLoader.LoadPkcs12FromFile(Path.Combine(dir, "server.pfx"), null));
-				msReceiver.Start();
+				StartReceiver(dir);
 				return false;
 			}
 
@@ -75,12 +74,17 @@ namespace Host
 			{
 				string dir = Directory.CreateTempSubdirectory("slotmail").FullName;
 				MakeCertificates(dir);
-				msReceiver = new SmtpReceiver(X509CertificateLoader.LoadPkcs12FromFile(Path.Combine(dir, "server.pfx"), null));
-				msReceiver.Start();
+				StartReceiver(dir);
 				Directory.Delete(dir, true);
 			}
 			email.mSmtpHost = "localhost";
 			email.mSmtpPort = msReceiver.mPort;
+		}
+
+		private static void StartReceiver(string dir)
+		{
+			msReceiver = new SmtpReceiver(X509CertificateLoader.LoadPkcs12FromFile(Path.Combine(dir, "server.pfx"), null));
+			msReceiver.Start();
 		}
 
 		private static void MakeCertificates(string dir)
