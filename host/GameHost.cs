@@ -89,16 +89,12 @@ namespace Host
 			switch (command)
 			{
 				case "tap":
-					Tap(rest);
-					break;
 				case "press":
-					Pointer(rest, Build.PointerDown, "press");
-					break;
 				case "release":
-					Pointer(rest, Build.PointerUp, "release");
-					break;
 				case "type":
-					Type(rest);
+					Input(command, rest);
+					// Two taps never land in one frame on a device.
+					Player.Frame();
 					break;
 				case "wait":
 					Wait(rest);
@@ -170,6 +166,21 @@ namespace Host
 		}
 
 		// ---- commands ----
+
+		void Input(string command, string rest)
+		{
+			// A full-screen ad covers the game while it shows: no tap reaches the game under it.
+			if (ServiceTicker.IsAdShowing)
+				Console.WriteLine(command + " " + rest.Split(' ')[0] + ": blocked");
+			else if (command == "tap")
+				Tap(rest);
+			else if (command == "press")
+				Pointer(rest, Build.PointerDown, command);
+			else if (command == "release")
+				Pointer(rest, Build.PointerUp, command);
+			else
+				Type(rest);
+		}
 
 		void Tap(string name)
 		{

@@ -290,7 +290,7 @@ namespace Host
 			Build.NButton("RedHeartButton", root, () => X2Pick(g => g.RedHeartButton()));
 			Build.NButton("BlackSpadeButton", root, () => X2Pick(g => g.BlackSpadeButton()));
 			Build.NButton("BlackClubButton", root, () => X2Pick(g => g.BlackClubButton()));
-			Build.NButton("CashOutButton", root, () => BonusGameX2_GuessCard.GetInstance().OnButton_CashOut());
+			Build.NButton("CashOutButton", root, () => X2Pick(g => g.OnButton_CashOut()));
 
 			x2.mNoAds_GameOverGO = Build.Go("NoAds_GameOverGO", root, false);
 			Build.Label("NoAds_GameOver_Title", x2.mNoAds_GameOverGO, "GAME OVER");
@@ -311,7 +311,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A pick; the game-over panels lie over the pick buttons and take their taps.
+		/// A pick or Cash Out; the game-over panels lie over these buttons and take their taps.
 		/// </summary>
 		static void X2Pick(Action<BonusGameX2_GuessCard> pick)
 		{

@@ -191,6 +191,17 @@ namespace Host
 			coins.particle_explosion = Build.Go("CoinExplosion", msPrefabs);
 			coins.particle_explosion.AddComponent<ParticleSystem>();
 			coins.start_point = Build.Rect("CoinStartPoint", go);
+			coins.start_point.localPosition = new Vector3(0f, -300f, 0f);
+			// Each coin follows the path "path" from the start point into the manager's trigger.
+			var path = go.AddComponent<iTweenPath>();
+			path.pathName = "path";
+			path.nodes.Add(coins.start_point.position);
+			path.nodes.Add(go.transform.position);
+			coins.coin_prefab.AddComponent<NewBehaviourScript>().speed = 1f;
+			coins.coin_prefab.AddComponent<CircleCollider2D>().radius = 20f;
+			var trigger = go.AddComponent<CircleCollider2D>();
+			trigger.isTrigger = true;
+			trigger.radius = 20f;
 			coins.number_coins = 10;
 			coins.interval = 0.1f;
 			coins.soundNumber = 4;

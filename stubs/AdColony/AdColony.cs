@@ -41,12 +41,11 @@ public static class AdColony
 		}
 		msReadyZones.Remove(zone_id);
 		Console.WriteLine("[ads] adcolony video shown");
-		ServiceTicker.After(0f, () =>
+		ServiceTicker.ShowAd(mcShowSeconds, () =>
 		{
 			foreach(var h in ServiceTicker.Live(OnVideoStarted))
 				h();
-		});
-		ServiceTicker.After(mcShowSeconds, () =>
+		}, () =>
 		{
 			Console.WriteLine("[ads] adcolony video watched");
 			foreach(var h in ServiceTicker.Live(OnVideoFinished))

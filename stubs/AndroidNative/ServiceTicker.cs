@@ -1,9 +1,9 @@
-// Helper of the service stand-ins (ads, store, Google Play): a hidden GameObject that runs delayed callbacks in game time.
+// Helper of the service stand-ins (ads, store, Google Play): a hidden GameObject that runs delayed callbacks in game time, and knows when a full-screen ad covers the game.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-internal class ServiceTicker : MonoBehaviour
+public class ServiceTicker : MonoBehaviour
 {
 	class Job
 	{
@@ -15,6 +15,12 @@ internal class ServiceTicker : MonoBehaviour
 	static ServiceTicker msThis;
 
 	List<Job> mJobs = new List<Job>();
+	int mAdsShowing;
+
+	/// <summary>
+	/// True while a full-screen ad or video shows: it covers the game, and no tap reaches it.
+	/// </summary>
+	public static bool IsAdShowing { get { return msThis != null && msThis.mAdsShowing > 0; } }
 
 	/// <summary>
 	/// Runs call after at least one frame and the given seconds of unscaled game time. The ticker is
@@ -29,6 +35,22 @@ internal class ServiceTicker : MonoBehaviour
 			msThis = go.AddComponent<ServiceTicker>();
 		}
 		msThis.mJobs.Add(new Job { mFrame = Time.frameCount, mTimeLeft = seconds, mCall = call });
+	}
+
+	/// <summary>
+	/// Shows a full-screen ad: opened runs on the next frame, closed the given seconds later, and the
+	/// ad covers the game until then.
+	/// </summary>
+	public static void ShowAd(float seconds, Action opened, Action closed)
+	{
+		After(0f, opened);
+		ServiceTicker ticker = msThis;
+		++ticker.mAdsShowing;
+		After(seconds, () =>
+		{
+			--ticker.mAdsShowing;
+			closed();
+		});
 	}
 
 	/// <summary>

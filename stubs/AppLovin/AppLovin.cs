@@ -57,8 +57,7 @@ public class AppLovin
 		}
 		msIsRewardedReady = false;
 		Console.WriteLine("[ads] applovin rewarded shown");
-		ServiceTicker.After(0f, () => Send("DISPLAYEDREWARDED"));
-		ServiceTicker.After(mcShowSeconds, () =>
+		ServiceTicker.ShowAd(mcShowSeconds, () => Send("DISPLAYEDREWARDED"), () =>
 		{
 			Console.WriteLine("[ads] applovin rewarded watched");
 			Send("REWARDAPPROVEDINFO");

@@ -57,12 +57,11 @@ public static class GoogleMobileAd
 			}
 			mIsLoaded = false;
 			Console.WriteLine("[ads] admob interstitial shown");
-			ServiceTicker.After(0f, () =>
+			ServiceTicker.ShowAd(mcShowSeconds, () =>
 			{
 				foreach(var h in ServiceTicker.Live(OnInterstitialOpened))
 					h();
-			});
-			ServiceTicker.After(mcShowSeconds, () =>
+			}, () =>
 			{
 				Console.WriteLine("[ads] admob interstitial closed");
 				foreach(var h in ServiceTicker.Live(OnInterstitialClosed))

@@ -140,12 +140,11 @@ namespace TapjoyUnity
 			}
 			mIsReady = false;
 			Console.WriteLine("[ads] tapjoy " + mName + " shown");
-			ServiceTicker.After(0f, () =>
+			ServiceTicker.ShowAd(mcShowSeconds, () =>
 			{
 				foreach(var h in ServiceTicker.Live(OnContentShow))
 					h(this);
-			});
-			ServiceTicker.After(mcShowSeconds, () =>
+			}, () =>
 			{
 				Tapjoy.msBalance += mcRewardPerContent;
 				Console.WriteLine("[ads] tapjoy " + mName + " watched, +" + mcRewardPerContent);

@@ -16,8 +16,15 @@ namespace UnityEngine
 	{
 	}
 
+	// A 2D collider; Engine.Frame sends OnTriggerEnter2D when one that is no trigger comes to overlap a trigger.
 	public class Collider2D : Behaviour
 	{
+		public bool isTrigger { get; set; }
+	}
+
+	public sealed class CircleCollider2D : Collider2D
+	{
+		public float radius { get; set; } = 0.5f;
 	}
 
 	public class Renderer : Component

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop internals: object registry, messages, activation, destruction, coroutines, async operations.
+// Stand-in for the Unity player loop internals: object registry, messages, activation, destruction, coroutines, async operations, 2D trigger contacts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		sealed class Messages
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
+			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnTriggerEnter2D;
 		}
 
 		static readonly Dictionary<Type, Messages> msMessages = new Dictionary<Type, Messages>();
@@ -61,6 +61,7 @@ namespace UnityEngine
 						LateUpdate = Find(t, "LateUpdate"),
 						OnDisable = Find(t, "OnDisable"),
 						OnDestroy = Find(t, "OnDestroy"),
+						OnTriggerEnter2D = Find(t, "OnTriggerEnter2D", typeof(Collider2D)),
 					};
 					msMessages[t] = m;
 				}
@@ -68,25 +69,25 @@ namespace UnityEngine
 			}
 		}
 
-		static MethodInfo Find(Type t, string name)
+		static MethodInfo Find(Type t, string name, params Type[] parameters)
 		{
 			const BindingFlags flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 			for(; t != null && t != typeof(Object); t = t.BaseType)
 			{
-				MethodInfo m = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
+				MethodInfo m = t.GetMethod(name, flags, null, parameters, null);
 				if(m != null)
 					return m;
 			}
 			return null;
 		}
 
-		static void Send(Component c, MethodInfo m)
+		static void Send(Component c, MethodInfo m, params object[] args)
 		{
 			if(m == null)
 				return;
 			try
 			{
-				object result = m.Invoke(c, null);
+				object result = m.Invoke(c, args.Length == 0 ? null : args);
 				IEnumerator routine = result as IEnumerator;
 				if(routine != null && c is MonoBehaviour)
 					StartCoroutine((MonoBehaviour)c, routine);
@@ -354,6 +355,7 @@ namespace UnityEngine
 					Send(mb, GetMessages(mb.GetType()).Start);
 				}
 			}
+			StepTriggers(all);
 			foreach(Component c in all)
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
@@ -372,6 +374,45 @@ namespace UnityEngine
 			CompleteOperations();
 			ProcessDestroys();
 			Time.Step();
+		}
+
+		// ---- 2D physics ----
+
+		// Pairs (collider, trigger) that overlapped at the last step: a pair sends OnTriggerEnter2D when it begins.
+		static HashSet<(Collider2D, Collider2D)> msTouching = new HashSet<(Collider2D, Collider2D)>();
+
+		// As Unity's physics step before Update: a collider that is no trigger and comes to overlap a
+		// trigger sends OnTriggerEnter2D to the scripts of both objects, each given the other collider.
+		static void StepTriggers(Component[] all)
+		{
+			List<CircleCollider2D> colliders = new List<CircleCollider2D>();
+			foreach(Component c in all)
+				if(c is CircleCollider2D && ((CircleCollider2D)c).mRunning)
+					colliders.Add((CircleCollider2D)c);
+			HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+			foreach(CircleCollider2D mover in colliders)
+				foreach(CircleCollider2D trigger in colliders)
+				{
+					if(mover.isTrigger || !trigger.isTrigger || !mover.mRunning || !trigger.mRunning)
+						continue;
+					Vector3 d = mover.transform.position - trigger.transform.position;
+					float reach = mover.radius + trigger.radius;
+					if(d.x * d.x + d.y * d.y > reach * reach)
+						continue;
+					touching.Add((mover, trigger));
+					if(msTouching.Contains((mover, trigger)))
+						continue;
+					SendTriggerEnter(trigger.mGameObject, mover);
+					SendTriggerEnter(mover.mGameObject, trigger);
+				}
+			msTouching = touching;
+		}
+
+		static void SendTriggerEnter(GameObject go, Collider2D other)
+		{
+			foreach(Component c in go.mComponents.ToArray())
+				if(c is MonoBehaviour && !c.mDestroyed && go.activeInHierarchy)
+					Send(c, GetMessages(c.GetType()).OnTriggerEnter2D, other);
 		}
 
 		static void ProcessDestroys()
@@ -411,6 +452,7 @@ namespace UnityEngine
 			msCoroutines = new List<Coroutine>();
 			msOperations = new List<AsyncOperation>();
 			msToDestroy = new List<Object>();
+			msTouching = new HashSet<(Collider2D, Collider2D)>();
 			msFrameIndex = 0;
 			msEndOfFrameIndex = 0;
 		}

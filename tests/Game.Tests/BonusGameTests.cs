@@ -136,8 +136,14 @@ public class BonusGameTests
 		Pick(host, "RedButton");
 		Assert.Equal(gold - 118, Gold());
 		Assert.Equal("118 coins", host.Shown("lb_Watch_Ad_Coins"));
+		// Cash Out lies under the game-over panel: the stake is not taken again.
+		host.Do("tap CashOutButton", "wait 1");
+		Assert.Equal(gold - 118, Gold());
 
-		Assert.Contains("video shown", host.Do("tap CanShowAds_GameOver_ShowAds", "wait 1"));
+		// The video covers the game: a second tap doesn't reach it.
+		string ad = host.Do("tap CanShowAds_GameOver_ShowAds", "tap CanShowAds_GameOver_ShowAds", "wait 1");
+		Assert.Single(ad.Split('\n'), line => line.Contains("video shown"));
+		Assert.Contains("tap CanShowAds_GameOver_ShowAds: blocked", ad);
 		Assert.False(host.ButtonShown("ShownAds_GameOver_Collect"));
 		host.Do("wait 3", "tap ShownAds_GameOver_Collect", "wait 1");
 		Assert.Equal(gold, Gold());

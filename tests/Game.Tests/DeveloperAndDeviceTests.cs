@@ -207,16 +207,19 @@ public class DeveloperAndDeviceTests
 		Assert.True(Named("CollectBonuses_ButtonAdditionEffects0").transform.localRotation.w < 0.999f);
 		Assert.True(Named("BackgroundCloud").transform.position.x > -300f);
 
-		// A tap stops the collect button's pulse; it comes back once the button hides.
+		// A tap stops the collect button's pulse (its handlers, before the tap's frame hides the
+		// button); the pulse comes back once the button hides.
 		var pulse = Named("CollectBonuses_Button").GetComponent<Animator>();
-		host.Do("tap CollectBonuses_Button");
+		Named("CollectBonuses_Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		Assert.False(pulse.enabled);
 		host.Do("wait 1");
 		Assert.False(host.ButtonShown("CollectBonuses_Button"));
 		Assert.True(pulse.enabled);
 
 		// A win sends coins (meshes drawn above the UI) and plays their trail.
-		host.Do("tap Room0", "wait 3", "tap SpinButton", "wait 5");
+		host.Do("tap Room0", "wait 3", "tap SpinButton");
+		for (int i = 0; i < 100 && !Player.AllGameObjects().Any(go => go.name.StartsWith("Coin(")); ++i)
+			host.Do("wait 0.1");
 		var coins = Player.AllGameObjects().Where(go => go.name.StartsWith("Coin(")).ToList();
 		Assert.NotEmpty(coins);
 		Assert.All(coins, go => Assert.Equal(10, go.GetComponent<MeshRenderer>().sortingOrder));

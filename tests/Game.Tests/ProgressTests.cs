@@ -505,7 +505,7 @@ public class ProgressTests
 		SoundSystem.GetInstance().OnButtonClickSound();
 		Assert.Single(SoundPool.GetInstance().GetComponentsInChildren<AudioSource>(true), s => s.isPlaying && s.clip.name == "lobby_button_click");
 
-		host.Do("tap Room0", "wait 0.1");
+		host.Do("tap Room0", "wait 0.05");
 		Assert.InRange(lobby.volume, 0.01f, 0.64f);  // fading out
 		host.Do("wait 3");
 		AudioSource machine = music.Single(s => s.clip != null && s.clip.name == "zeus_music");

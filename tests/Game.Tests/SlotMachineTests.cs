@@ -119,6 +119,33 @@ public class SlotMachineTests
 	}
 
 	[Fact]
+	public void J4_EachWinFliesItsCoinsIntoTheTrigger_ThenTheManagerHides()
+	{
+		GameHost host = InRoom();
+		Rig(S1, S1, S1, S2, S2);
+		GameObject manager = SceneSlotGame.GetInstance().mCoinPathManager_GO;
+		for (int win = 0; win < 2; ++win)
+		{
+			host.Do("tap SpinButton");
+			for (int i = 0; i < 100 && !manager.activeSelf; ++i)
+				host.Do("wait 0.1");
+			Assert.True(manager.activeSelf);
+
+			// The first coin in makes the explosion, the last one hides the manager and clears the effects.
+			int explosions = 0;
+			for (int i = 0; i < 50 && manager.activeSelf; ++i)
+			{
+				host.Do("wait 0.1");
+				explosions = System.Math.Max(explosions, Player.AllGameObjects().Count(go => go.name == "CoinExplosion(Clone)"));
+			}
+			Assert.False(manager.activeSelf);
+			Assert.Equal(1, explosions);
+			host.Do("wait 0.1");
+			Assert.DoesNotContain(Player.AllGameObjects(), go => go.name.StartsWith("Coin(") || go.name.StartsWith("CoinParticle(") || go.name.StartsWith("CoinExplosion("));
+		}
+	}
+
+	[Fact]
 	public void J5_LinesBetAndMaxLines_UpdateLabels()
 	{
 		GameHost host = InRoom();
