@@ -79,6 +79,8 @@ namespace Host
 			}
 			email.mSmtpHost = "localhost";
 			email.mSmtpPort = msReceiver.mPort;
+			msReceiver.mUser = email.mEmailAddress;
+			msReceiver.mPassword = email.mPassword;
 		}
 
 		private static void StartReceiver(string dir)
