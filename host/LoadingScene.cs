@@ -55,7 +55,7 @@ namespace Host
 		{
 			var go = Build.Root("LoadingScreen");
 			var ui = Build.Canvas("LoadingCanvas", go).gameObject;
-			Build.Text("LoadingScreen_Title", ui, "5Star Casino Slots");
+			Build.Text("LoadingScreen_Title", ui, "Slots");
 
 			var bar = Build.Go("ProgressBarRoots0", ui);
 			Build.Text("ProgressBar_Text", bar, "Loading...");

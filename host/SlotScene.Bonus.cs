@@ -84,8 +84,7 @@ namespace Host
 			Build.Button("FN_ShowAdsPopUp_BuyFN_2", popUp, () => AndroidPaymentManager.GetInstance().BuyFN_2());
 			Build.Button("FN_ShowAdsPopUp_No", popUp, () => FN.BonusGameFNController.GetInstance().ExitBonusGame());
 
-			var fnEnd = msSplash.mMiniGame_FruitNinja_EndBanner.AddComponent<FruitGameEndScore>();
-			fnEnd.mText = Build.Label("FruitNinja_WinCoins", fnEnd.gameObject);
+			fn.mEndBannerScoreText = Build.Label("FruitNinja_WinCoins", msSplash.mMiniGame_FruitNinja_EndBanner);
 
 			ads.mBonusGamesWatchAdBanners = new[] { wheelReward.ShowADs_popup, huntReward.ShowADs_popup, popUp };
 		}
@@ -129,19 +128,6 @@ namespace Host
 				reward.ExitBonusGameDelayed();
 			});
 			return reward;
-		}
-	}
-
-	/// <summary>
-	/// The fruit game's end banner shows the score it is about to credit.
-	/// </summary>
-	public class FruitGameEndScore : MonoBehaviour
-	{
-		public UILabel mText;
-
-		void OnEnable()
-		{
-			mText.text = FN.GameVariables.msGameScores.ToString();
 		}
 	}
 }

@@ -1,6 +1,6 @@
-// DeveloperMenu's table rows: in the shipped build these were anonymous types, renamed dg, dh
-// and di. Each keeps the anonymous-type shape: a constructor in declaration order and read-only
-// properties.
+// DeveloperMenu's table rows: each of its OnButtonSwitch_ handlers builds an array of rows, one
+// value per constructor argument in declaration order, and reads the values back by name from the
+// row it switches to.
 
 /// <summary>
 /// An offer-timer row (OnButtonSwitch_OfferTimerParams).

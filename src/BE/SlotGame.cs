@@ -23,8 +23,6 @@ namespace BE
 		}
 
 		// Prefab order of SlotGameLoadParams: scatter, wild, 1..10, wild x2, bonus.
-		private const int mcScatterIndex = 0;
-		private const int mcWildIndex = 1;
 		private const int mcFirstSimpleIndex = 2;
 		private const int mcSimpleCount = 10;
 

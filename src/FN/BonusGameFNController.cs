@@ -45,6 +45,10 @@ namespace FN
 		/// AndroidPaymentManager.BuyFN_1 / BuyFN_2 and ExitBonusGame.
 		/// </summary>
 		public GameObject mShowAdsPopUp;
+		/// <summary>
+		/// The end banner's label: the score that SlotSplashSystem is about to credit.
+		/// </summary>
+		public UILabel mEndBannerScoreText;
 
 		/// <summary>
 		/// True from the first round until the exit, the offer included, so that an ad closing
@@ -111,6 +115,7 @@ namespace FN
 			mIsRoundRunning = false;
 			ClearFruits();
 			GameVariables.msGameScores = mScores;
+			mEndBannerScoreText.text = mScores.ToString();
 
 			SlotSplashSystem.msIsMiniGameStartedExitSequence = true;
 			SlotSplashSystem.msIsMiniGameActive = false;

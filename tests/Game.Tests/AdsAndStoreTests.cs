@@ -185,22 +185,12 @@ public class AdsAndStoreTests
 
 		long before = Gold();
 		Assert.Contains("[store] purchase " + Sku + "2 refused: unpaid", host.Do("tap BuyCoinPackage_2", "wait 0.1"));
+		Assert.Equal(before, Gold());
+		Assert.Equal("null", PurchaseParams.GetPlayerPrefsValue(1));
 		Pay(host, "2");
 		Assert.Equal(before + 15000, Gold());
 		Assert.Equal("consumed", PurchaseParams.GetPlayerPrefsValue(1));
 		Assert.False(SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased(Sku + "2"));
-	}
-
-	[Fact]
-	public void UnpaidPurchaseCreditsNothing()
-	{
-		var host = TestHost.Start();
-		host.EnterRoom();
-		long before = Gold();
-		Assert.Contains("refused: unpaid", host.Do("tap BuyCoinsButton", "tap BuyCoinPackage_1", "tap BuyCoinPackage_6", "wait 0.5"));
-		Assert.Equal(before, Gold());
-		Assert.Equal("null", PurchaseParams.GetPlayerPrefsValue(0));
-		Assert.Equal("null", PurchaseParams.GetPlayerPrefsValue(5));
 	}
 
 	[Fact]

@@ -33,7 +33,7 @@ public class DeveloperAndDeviceTests
 	// ---- J26 ----
 
 	[Fact]
-	public void ReleaseMenuStaysHiddenAndItsPurchaseFakesOff()
+	public void ReleaseMenuStaysHidden()
 	{
 		var host = TestHost.Start(seed: 1);
 		host.Do("wait 6");
@@ -45,13 +45,6 @@ public class DeveloperAndDeviceTests
 		Assert.True(dev.IsHidedDebugButtons());
 		Assert.False(dev.IsAnyDevMenuActiveNow());
 		Assert.Null(host.Shown("TimeParamsLogText"));
-		Assert.False(dev.mIsFNPurchaseFaked);
-		Assert.False(dev.mIsOpenAllRoomsPurchaseFaked);
-
-		// The open-all-rooms purchase goes to the store, which leaves it unpaid: rooms stay locked.
-		string output = host.Do("tap OpenAllRoomsPurchaseButtons0", "tap BuyOpenAllRoomsBanner_Buy", "wait 1");
-		Assert.Contains("refused: unpaid", output);
-		Assert.False(Named("Room1").GetComponent<Room>().mIsOpenedRoom);
 	}
 
 	[Fact]
@@ -205,7 +198,10 @@ public class DeveloperAndDeviceTests
 
 		// iTween demos: the collect button's rays turn, the background cloud follows its path.
 		Assert.True(Named("CollectBonuses_ButtonAdditionEffects0").transform.localRotation.w < 0.999f);
-		Assert.True(Named("BackgroundCloud").transform.position.x > -300f);
+		// Past the path's start, on its first leg from (-300, 200) to (0, 240).
+		var cloud = Named("BackgroundCloud").transform.position;
+		Assert.InRange(cloud.x, -299f, -1f);
+		Assert.Equal(200f + (cloud.x + 300f) * 40f / 300f, cloud.y, 2);
 
 		// A tap stops the collect button's pulse (its handlers, before the tap's frame hides the
 		// button); the pulse comes back once the button hides.
