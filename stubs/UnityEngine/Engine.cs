@@ -87,7 +87,7 @@ namespace UnityEngine
 				return;
 			try
 			{
-				object result = m.Invoke(c, args.Length == 0 ? null : args);
+				object result = m.Invoke(c, args);
 				IEnumerator routine = result as IEnumerator;
 				if(routine != null && c is MonoBehaviour)
 					StartCoroutine((MonoBehaviour)c, routine);
