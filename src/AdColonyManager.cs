@@ -36,6 +36,8 @@ public class AdColonyManager : MonoBehaviour
 	private void OnDestroy()
 	{
 		Utility.OnDestroySingleton(this, ref msThis);
+		AdColony.OnVideoStarted -= OnVideoStarted;
+		AdColony.OnVideoFinished -= OnVideoFinished;
 	}
 
 	private void Awake()
@@ -73,12 +75,12 @@ public class AdColonyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs whether or not the ad was actually shown, so the reward path does not depend on
-	/// ad_was_shown.
+	/// Rewards and closes the ad flow only when the ad was actually shown.
 	/// </summary>
 	private void OnVideoFinished(bool ad_was_shown)
 	{
 		mIsInShowAdsSequence = false;
+		if (!ad_was_shown) return;
 
 		mSceneSlotGame.OnRewardInterstitialWatched();
 		ShowAds_BonusGames_or_MiniGames.GetInstance().OnClosedExternalAds(AdvertisingProviderType.Enum.AdColony);

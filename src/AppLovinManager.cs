@@ -96,14 +96,13 @@ public class AppLovinManager : MonoBehaviour
 		}
 		else if (ev.Contains("HIDDENREWARDED"))
 		{
-			OnWatchedAds();
+			// A rewarded interstitial ad has been closed; its reward came with REWARDAPPROVEDINFO
 		}
 
-		// This is not an else branch: a "HIDDENREWARDED" event matches both checks and calls
-		// OnWatchedAds twice.
+		// Any closed ad, rewarded or plain, ends the show sequence without a reward.
 		if (ev.Contains("HIDDEN"))
 		{
-			OnWatchedAds();
+			mIsInShowAdsSequence = false;
 		}
 	}
 

@@ -263,7 +263,7 @@ public class BonusGameX2_GuessCard : MonoBehaviour
 
     private static string WinAmountToString(long value)
     {
-        return value > 0 ? ((int) value).ToString() : "0";
+        return value > 0 ? value.ToString() : "0";
     }
 
     private void RewriteWinningLabels()

@@ -102,6 +102,8 @@ public class CrossFadeMusic
 
 
 		mAriseAS = FindNotUsedAS();
+		// The chosen source may still be fading out from an earlier switch; it now arises instead.
+		mDecayASs.Remove(mAriseAS);
 
 		mAriseAS.Stop();
 		// Starting slightly above 0 keeps the source from looking free to FindNotUsedAS and

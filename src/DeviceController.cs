@@ -359,8 +359,8 @@ public class DeviceController : MonoBehaviour
 
 	void UpdateGameStatistics()
 	{
-		// The text below is built only when both flags are set.
-		if(!this.mIsGameStatisticsLogged || !mIsTimeParamsLogged)
+		// The text below is built whenever the statistics are logged.
+		if(!this.mIsGameStatisticsLogged)
 		{
 			mGameStatisticsTextDesc.text = "No Update";
 			return;

@@ -89,13 +89,13 @@ public class EmailCallBack : MonoBehaviour
 		msThreadData.mThreadFinishedWork = false;
 		try
 		{
-			MailMessage msg = new MailMessage();
+			using MailMessage msg = new MailMessage();
 			msg.From = new MailAddress(msThreadData.mEmailAddress);
 			msg.To.Add(msThreadData.mEmailAddress);
 			msg.Subject = msThreadData.mEmailSubject;
 			msg.Body = msThreadData.mEmailText;
 
-			SmtpClient client = new SmtpClient(msThreadData.mSmtpHost);
+			using SmtpClient client = new SmtpClient(msThreadData.mSmtpHost);
 			client.Port = msThreadData.mSmtpPort;
 			client.Credentials = new NetworkCredential(msThreadData.mEmailAddress, msThreadData.mPassword) as ICredentialsByHost;
 			client.EnableSsl = true;

@@ -616,6 +616,9 @@ public class GooglePlayServicesManager : MonoBehaviour
         }
         else
         {
+            // A failed listing ends the cycle as a failed load does; a stale reply changes nothing.
+            if(result.IsFailed && mCycleStatus == GameSaveCycleStatus.OnRequestedLoad_1stPhase)
+                mCycleStatus = GameSaveCycleStatus.AbortedConnection;
             if(mIsLogging)
             {
                 string addMsg = string.Empty;
@@ -726,7 +729,7 @@ public class GooglePlayServicesManager : MonoBehaviour
             usedTexture = screenshot;
         }
         SA_Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(snapshotName, description, usedTexture, save.mDoc.ToXMLString(), 
-                                                                             (long)save.mDoc.mPlayedTime * 1000L);
+                                                                             (long)(save.mDoc.mPlayedTime * 1000L));
         StartCoroutine(KillScreenShotTextureDelayed(screenshot));
 
         if(mIsLogging)

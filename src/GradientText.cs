@@ -122,7 +122,7 @@ public class GradientText : Text
 			else
 			{
 				ver0.uv1 = new Vector2(0, 1 - h);
-				ver1.uv1 = new Vector2(1, 0);
+				ver1.uv1 = new Vector2(1, 1 - h);
 				ver2.uv1 = new Vector2(1, h);
 				
 				if(mGradientTextChildParams != null && mGradientTextChildParams.isActiveAndEnabled)

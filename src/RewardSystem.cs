@@ -219,12 +219,13 @@ public class RewardSystem : MonoBehaviour
 		} else {
 			Utility.SetActive (mCollectBonuses_ButtonAdditionEffects, false);
 			mCollectBonuses_ButtonPS.enableEmission = false;
-			// rDailyTime is always non-null in this branch, so the hourly countdown is always
-			// shown.
+			// Both timers are non-null in this branch, so both countdowns are always shown; the
+			// hourly one is rDailyTime and the daily one rHourlyTime.
 			if (rDailyTime != null)
 				mHourlyBonusGroup.mCountDownText.text = string.Format ("{0:D2}:{1:D2}:{2:D2}", rDailyTime.Value.Hours, rDailyTime.Value.Minutes, rDailyTime.Value.Seconds);
 			else
 				mHourlyBonusGroup.mCountDownText.text = string.Empty;
+			mDailyBonusGroup.mCountDownText.text = string.Format ("{0:D2}:{1:D2}:{2:D2}", rHourlyTime.Value.Hours, rHourlyTime.Value.Minutes, rHourlyTime.Value.Seconds);
 
 			mCollectBonuses_Button.gameObject.SetActive (false);
 			// The swap timer only runs while no info banner is open; the blink warns about 1.1

@@ -81,7 +81,8 @@ public class SlotsGameSave
         // Setup loaded info in:
         var rawSaveDataFromServer = new SlotsGameSaveDocument(snapshot.stringData);
 
-        newSave.MergeWithNew(rawSaveDataFromServer);
+        // An unreadable server copy is not merged: the local data is kept and uploaded as is.
+        newSave.MergeWithNew(rawSaveDataFromServer.mIsRead ? rawSaveDataFromServer : null);
 
         // Sync with local info:
         newSave.PushChangesToPlayerPrefs();

@@ -30,6 +30,10 @@ public class SlotsGameSaveDocument
     public long mCurrentLevelCounter;
     public double mPlayedTime;
     public int mMaxOpenedLevelId;
+    /// <summary>
+    /// False only for a document whose string could not be read.
+    /// </summary>
+    public bool mIsRead = true;
     
     public SlotsGameSaveDocument()
     {
@@ -44,8 +48,9 @@ public class SlotsGameSaveDocument
     
     public SlotsGameSaveDocument(string XMLStr)
     {
-        // On a parse failure the exception is reported and swallowed. Fields not yet read keep
-        // their C# defaults (0), except the save version, which keeps its initializer.
+        // On a parse failure the exception is reported and swallowed, and mIsRead is false. Fields
+        // not yet read keep their C# defaults (0), except the save version, which keeps its
+        // initializer.
         try
         {
             SimpleXMLKeyValueExporter xml_save = new SimpleXMLKeyValueExporter(XMLStr, true);
@@ -59,6 +64,7 @@ public class SlotsGameSaveDocument
         }
         catch (Exception e)
         {
+            mIsRead = false;
             AndroidMessage.Create("EgyptSlotsGameSaveDocument failed by exception", e.ToString());
             Utility.DebugError(e.ToString());
         }

@@ -64,10 +64,9 @@ public class SoundKit : MonoBehaviour
 				new AudioClipParametrizied(mSound_Bonus_x3, mSound_Bonus_x3_Power),
 			};
 
-			// The Must check only looks at the wrapper entries, which are never null here, so a
-			// missing clip is not caught.
+			// Every clip must be assigned in the inspector.
 			for ( int index = 0; index < mUsedAudioClips.Length; ++index)
-				Utility.Must( ! (mUsedAudioClips[index] == null), "SoundKit::GetKit Fill-In all sounds");
+				Utility.Must( ! (mUsedAudioClips[index].mAudioClip == null), "SoundKit::GetKit Fill-In all sounds");
 		}
 		return (AudioClipParametrizied[]) mUsedAudioClips.Clone();
 	}

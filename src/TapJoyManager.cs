@@ -101,14 +101,14 @@ public class TapJoyManager : MonoBehaviour
 			mStartPlacementBanner.SetActive(false);
 			mPreEndPlacementBanner.SetActive(false);
 
-			// A positive balance shows the awarded banner with the raw Tapjoy amount, before the
-			// exchange rate is applied.
+			// A positive balance shows the awarded banner with the gold that collecting it gives,
+			// after the exchange rate is applied.
 			if (mSpendingBalanceAmount > 0)
 			{
 				mEnd_Awarded_PlacementBanner.SetActive(true);
 				mEnd_NOAward_PlacementBanner.SetActive(false);
 				
-				mEndPlacementBanner_GoldAmountText.text = mSpendingBalanceAmount.ToString();
+				mEndPlacementBanner_GoldAmountText.text = (mSpendingBalanceAmount * mLocalCurrencyExcnhageRate).ToString();
 			}
 			else
 			{
@@ -310,7 +310,7 @@ public class TapJoyManager : MonoBehaviour
 
 	/// <summary>
 	/// The start banner is shown first, then two frames pass so it can render before the ad opens.
-	/// Availability is checked again after the wait.
+	/// Availability is checked again after the wait; if the ad is gone, the banners are reset.
 	/// </summary>
 	private IEnumerator DelayedShowAdOnPlacement(AdTypeTapJoy adType)
 	{
@@ -322,6 +322,11 @@ public class TapJoyManager : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 		if (CanShowAdsNow(adType)) GetPlacement(adType).ShowContent();
+		else
+		{
+			mAwaitingBalanceTrigger = false;
+			SetTapJoyBannersState(TapJoyBannersSwitch.OnReset);
+		}
 	}
 
 	private bool ActivateShowAds(AdTypeTapJoy adType)

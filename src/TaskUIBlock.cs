@@ -36,8 +36,8 @@ public class TaskUIBlock
 	}
 
 	/// <summary>
-	/// Snaps each checkbox tween to its end if the reward was given, or to its start if not, then
-	/// disables it so it stays put until a reward animation plays it.
+	/// Snaps each checkbox tween to its end if the reward was given, or to its start if not or if
+	/// no task is assigned, then disables it so it stays put until a reward animation plays it.
 	/// </summary>
 	void SetCheckboxTweeners()
 	{
@@ -46,7 +46,7 @@ public class TaskUIBlock
 			tweener.style = UITweener.Style.Once;
 			tweener.enabled = true;
 
-			if (mAssignedTask.mIsGoldRewarded == true)
+			if (mAssignedTask != null && mAssignedTask.mIsGoldRewarded == true)
 			{
 				tweener.tweenFactor = 1.0f;
 				tweener.PlayForward();
@@ -63,13 +63,14 @@ public class TaskUIBlock
 	}
 
 	/// <summary>
-	/// A null task hides the row and keeps the previous task reference. A non-null task must carry
-	/// an id equal to this block's index.
+	/// A null task hides the row and drops the previous task. A non-null task must carry an id
+	/// equal to this block's index.
 	/// </summary>
 	public void Assign(Task task)
 	{ // ASSIGN TO NULL IF NEED TO REMOVE
 		if (task == null)
 		{
+			mAssignedTask = null;
 			mRoot.SetActive(false);
 			return;
 		}

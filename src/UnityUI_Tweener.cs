@@ -287,8 +287,9 @@ public abstract class UnityUI_Tweener : MonoBehaviour
 	bool CheckStartDelayLoopIntegrity()
 	{
 		// When the delay applies on every loop, the pose is reset to time 0 and the countdown
-		// restarts; returning false skips this frame's evaluation.
-		if (!mIsStartDelay_LoopIncluded || mStartDelay <= 0.002f)
+		// restarts; returning false skips this frame's evaluation. A finished Once play has no
+		// next loop, so its final frame is evaluated.
+		if (!mIsStartDelay_LoopIncluded || mStartDelay <= 0.002f || mWorkStatus == WorkStatus.Suspend)
 			return true;
 
 		float bkp = mTimer;
@@ -300,10 +301,13 @@ public abstract class UnityUI_Tweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns null while suspended, which makes subclasses leave the target untouched.
+	/// Returns null while suspended, which makes subclasses leave the target untouched. A ping-pong
+	/// turn is evaluated in the new direction, whose units the timer is already in.
 	/// </summary>
 	protected float? EvaluateCurve(WorkStatus WS, AnimationCurve AC)
 	{
+		if (mWorkStatus != WorkStatus.Suspend)
+			WS = mWorkStatus;
 		if (WS == WorkStatus.PlayForward)
 			return AC.Evaluate(mTimer / mDurationForward);
 		else if (WS == WorkStatus.PlayBackward)

@@ -20,7 +20,7 @@ namespace BE
 	        frequencyPerReel = true;
 
   	        string[] as_Str = _frequency.Split(new char [] {','});
-  	        for (int i = 0; i < frequency.Length; ++i)
+  	        for (int i = 0; i < as_Str.Length; ++i)
   	        {
   	            frequency[i] = float.Parse(as_Str[i]);
             }

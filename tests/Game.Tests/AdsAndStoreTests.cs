@@ -124,7 +124,8 @@ public class AdsAndStoreTests
 		host.EnterRoom();
 		long before = Gold();
 		Assert.Contains("applovin rewarded shown", host.Do("tap BonusCoinsButton"));
-		host.Do("wait 5");
+		// Its events run the reward once, which asks for the next video once.
+		Assert.Single(host.Do("wait 5").Split('\n'), line => line.Contains("applovin rewarded load"));
 		Assert.Equal(before + SceneSlotGame.GetInstance().mVideoRewardBonusCoins, Gold());
 	}
 
@@ -152,6 +153,12 @@ public class AdsAndStoreTests
 		AdColonyManager.GetInstance().ShowVideoAd();
 		Assert.Contains("adcolony video watched", host.Do("wait 4"));
 		Assert.Equal(before, Gold());
+
+		// Nor does one that ended unshown, though the bonus button asked for it.
+		SceneSlotGame.GetInstance().OnBonusVideoButtonPressed();
+		AdColony.OnVideoFinished(false);
+		host.Do("wait 0.1");
+		Assert.Equal(before, Gold());
 	}
 
 	[Fact]
@@ -165,9 +172,17 @@ public class AdsAndStoreTests
 		Assert.True(earned > 0);
 
 		host.Do("tap TapJoy_CollectGold", "wait 0.1");
-		Assert.Equal(before + earned * TapJoyManager.GetInstance().mLocalCurrencyExcnhageRate, Gold());
+		Assert.Equal(before + earned, Gold());
 		Assert.Equal(0, Tapjoy.msBalance);
 		Assert.Null(host.Shown("EndPlacementBanner_GoldAmountText"));
+
+		// Offers gone while the start banner shows: the banners come down again.
+		host.Do("wait 1", "tap BonusCoinsOfferWallButton");
+		Assert.NotNull(host.Shown("TapJoy_StartPlacementBanner_Title"));
+		TapJoyManager.GetInstance().mEnabledAds = false;
+		host.Do("wait 1");
+		Assert.Null(host.Shown("TapJoy_StartPlacementBanner_Title"));
+		Assert.DoesNotContain("blocked", host.Do("tap MenuButton"));
 	}
 
 	// ---- J18, J3 purchases ----

@@ -89,6 +89,10 @@ public class BonusGameTests
 		host = TestHost.Start(prefs);
 		host.EnterRoom();
 		Assert.Equal(card, BonusGameX2_GuessCard.GetInstance().slot_1.spriteName);
+
+		// A stake whose x4 passes the int range is shown in full.
+		BonusGameX2_GuessCard.GetInstance().RunGame(600000000);
+		Assert.Equal("2400000000", BonusGameX2_GuessCard.GetInstance().mPotential_X4_GoldAmount_Text.text);
 	}
 
 	[Fact]

@@ -160,5 +160,12 @@ public class LoadingAndCloudSaveTests
 		PlayerPrefsUtility.SetLong_Gold(100);
 		SlotsGameSave.MergeWithSnapshot(Snapshot(0, 10.0, 0));
 		Assert.Equal(0, PlayerPrefsUtility.GetLong_Gold());
+
+		// An unreadable cloud copy is not merged: the local gold stays.
+		host = TestHost.Start(Path.Combine(NewFolder(), "p.txt"));
+		host.EnterRoom();
+		PlayerPrefsUtility.SetLong_Gold(12000);
+		SlotsGameSave.MergeWithSnapshot(new GP_Snapshot { bytes = Encoding.UTF8.GetBytes("not a save") });
+		Assert.Equal(12000, PlayerPrefsUtility.GetLong_Gold());
 	}
 }

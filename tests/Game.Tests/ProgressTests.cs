@@ -290,6 +290,7 @@ public class ProgressTests
 		Assert.Equal(1, PlayerPrefsUtility.GetInt_CurrDailyBonusProgressIndex(0));
 
 		Assert.False(host.ButtonShown("CollectBonuses_Button"));
+		Assert.Matches(new Regex(@"^23:(59|58):\d\d$"), host.Shown("DailyBonusGroup_CountDownText"));
 		host.Do("wait 6");  // the daily and hourly buttons take turns
 		Assert.Matches(new Regex(@"^00:(59|58):\d\d$"), host.Shown("HourlyBonusGroup_CountDownText"));
 		host.Do("tap HourlyBonusGroup_Bonus_Button");
@@ -406,6 +407,25 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void AGroupOfFewerMissionsEmptiesTheSpareRow_ItPaysNoOldMissionAndHidesWithTheBanner()
+	{
+		GameHost host = InRoom(PrefsWithTasks(spins: 1));
+		TasksController.GetInstance().OnSpinned(false);
+		Task old = TaskShown(3);
+		Assert.True(old.CanPerformReward());
+		TaskInfoBanner banner = TaskInfoBanner.GetInstance();
+		TaskUIBlock spare = banner.mTaskUIBlocks[3];
+		spare.mCheckboxTweeners = new UITweener[] { spare.mCheckboxRoot.AddComponent<TweenScale>() };
+		banner.AssignTasksToUIBlocks(TaskGroup.BuildNewTaskGroup(new Task[] { new Task_CompletedAllTasks(1000), new Task_TotalSpinsCount(400, 5), new Task_TotalBet(300, 500) }, 3));
+
+		long gold = PlayerPrefsUtility.GetLong_Gold();
+		host.Do("tap TasksButton", "wait 2", "tap TaskInfoBanner_HideButton");
+		Assert.False(old.mIsGoldRewarded);
+		Assert.Equal(gold, PlayerPrefsUtility.GetLong_Gold());
+		Assert.False(banner.IsShowingBanner());
+	}
+
+	[Fact]
 	public void ATaskGroupIsSavedAndReadBack()
 	{
 		Launch();
@@ -511,6 +531,12 @@ public class ProgressTests
 		AudioSource machine = music.Single(s => s.clip != null && s.clip.name == "zeus_music");
 		Assert.Equal(0.65f, machine.volume, 3);
 		Assert.DoesNotContain(music, s => s.clip != null && s.clip.name == "lobby_music");
+		// Two switches at once: the last track plays, though its source was still fading out.
+		SoundSystem.GetInstance().SetMusic(LobbyController.GetInstance().mLobbyMusic);
+		SoundSystem.GetInstance().SetMusic(machine.clip);
+		host.Do("wait 1");
+		machine = music.Single(s => s.clip != null && s.clip.name == "zeus_music");
+		Assert.Equal(0.65f, machine.volume, 3);
 
 		// Sound off takes the music with it.
 		host.Do("tap SoundToggle", "wait 0.5");
